@@ -204,7 +204,7 @@ public class DoorManager : MonoBehaviour
             CameraManager.creak.Play();
     }
 
-    public void Door(bool a)
+    public void Door(bool a = true)
     {
         // doorNoOpen blocks both opening and closing.
         if(a == false && !doorNoOpen)

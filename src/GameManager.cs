@@ -975,6 +975,7 @@ public class GameManager : MonoBehaviour
 	public enum mode
 	{
 		normal,
-		hard
+		hard,
+		peacefull
 	}
 }

@@ -97,6 +97,7 @@ public class GameOverManager : MonoBehaviour
             // what is stored and not against state changed during this run.
             MainManuManager.Inst.Load();
             StatisticsManager.Inst.ReTextSet(0);
+            SteamAchie(true);
             _DeathMessageText.text = deathMessage;
             // For item deaths the raw message is made invisible and the localized text gets a key
             // rebuilt from the number between "usedItem" and "ATK"; if no match parses, the key
@@ -304,6 +305,7 @@ public class GameOverManager : MonoBehaviour
     {
         gameWinUI.SetActive(gameWin = true);
         nextDayBTN.SetActive(false);
+        SteamAchie(false);
         if (GameManager.Inst.posters.Count != 0)
         {
             for (int i = GameManager.Inst.posters.Count - 1; i >= 0; i--)

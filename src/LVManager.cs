@@ -58,7 +58,7 @@ public class LVManager : MonoBehaviour
         day = MainManuManager.Inst.statData._Day;
 
 
-        if (GameManager.Inst.gameModes == GameManager.mode.story)
+        if (GameManager.Inst.gameModes == GameManager.mode.normal)
         {
             if (day <= 0)
             {
@@ -151,7 +151,7 @@ public class LVManager : MonoBehaviour
 
                     // Sets the delay before the next spawn, which is shorter than the opening
                     // delay on each day.
-                    if (GameManager.Inst.gameModes == GameManager.mode.story)
+                    if (GameManager.Inst.gameModes == GameManager.mode.normal)
                     {
                         if (day <= 1)
                         {

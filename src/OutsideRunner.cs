@@ -13,8 +13,6 @@ public class OutsideRunner : MonoBehaviour
     void Start()
     {
         unit = GetComponent<UnitManager>();
-        // Door() with no argument is assumed here to toggle or set the default state; each of the
-        // five doors is hit once so all start in the same state.
         LVManager.Inst.doorsPos[0].door.Door();
         LVManager.Inst.doorsPos[1].door.Door();
         LVManager.Inst.doorsPos[2].door.Door();

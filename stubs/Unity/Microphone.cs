@@ -1,0 +1,77 @@
+// Stand-in for UnityEngine's Microphone. The devices come from GAME_MICROPHONES (comma-separated names;
+// none when unset). A recording is a quiet 440 Hz sine (amplitude 0.15) of the asked length, and the
+// position advances with time since Start.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+
+namespace UnityEngine
+{
+    public sealed class Microphone
+    {
+        class Recording
+        {
+            public AudioClip clip;
+            public bool loop;
+            public float startTime;
+            public Stopwatch watch;
+        }
+
+        static readonly Dictionary<string, Recording> recordings = new Dictionary<string, Recording>();
+
+        public static string[] devices
+        {
+            get
+            {
+                string list = Environment.GetEnvironmentVariable("GAME_MICROPHONES");
+                if (string.IsNullOrWhiteSpace(list)) return new string[0];
+                var names = new List<string>();
+                foreach (string n in list.Split(','))
+                {
+                    if (n.Trim().Length > 0) names.Add(n.Trim());
+                }
+                return names.ToArray();
+            }
+        }
+
+        public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency)
+        {
+            int length = lengthSec * frequency;
+            AudioClip clip = AudioClip.Create("Microphone", length, 1, frequency, false);
+            var data = new float[length];
+            for (int i = 0; i < length; i++)
+            {
+                data[i] = 0.15f * (float)Math.Sin(2.0 * Math.PI * 440.0 * i / frequency);
+            }
+            clip.SetData(data, 0);
+            recordings[deviceName ?? ""] = new Recording
+            {
+                clip = clip, loop = loop, startTime = Time.realtimeSinceStartup, watch = Stopwatch.StartNew()
+            };
+            return clip;
+        }
+
+        // Samples recorded so far: the time since Start (the player's clock, or the wall clock while a
+        // frame busy-waits, whichever is ahead) times the frequency; 0 when not recording.
+        public static int GetPosition(string deviceName)
+        {
+            Recording r;
+            if (!recordings.TryGetValue(deviceName ?? "", out r)) return 0;
+            double seconds = Math.Max(Time.realtimeSinceStartup - r.startTime, r.watch.Elapsed.TotalSeconds);
+            long pos = (long)(seconds * r.clip.frequency);
+            int length = r.clip.samples;
+            if (r.loop) return (int)(pos % length);
+            return (int)Math.Min(pos, length);
+        }
+
+        public static void End(string deviceName)
+        {
+            recordings.Remove(deviceName ?? "");
+        }
+
+        public static bool IsRecording(string deviceName)
+        {
+            return recordings.ContainsKey(deviceName ?? "");
+        }
+    }
+}
