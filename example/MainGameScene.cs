@@ -76,10 +76,14 @@ public static class MainGameScene
         loc.UiText.textDataType = LocalizationManager.dataType.UIText;
         loc.Story = Add<LocalizationManager>("Story", locGo.transform);
         loc.Story.textDataType = LocalizationManager.dataType.Story;
-        Set(loc, "LocalizationDropdown", Add<TMP_Dropdown>("LanguageDropdown", options));
+        var dropdown = Add<TMP_Dropdown>("LanguageDropdown", options);
+        Set(loc, "LocalizationDropdown", dropdown);
+        dropdown.onValueChanged.AddListener(_ => loc.SelectButton()); // the dropdown's On Value Changed
 
         var gamePlay = Go("SetGamePlay").AddComponent<SetGamePlay>();
-        Set(gamePlay, "mousetrap_Toggle", Add<Toggle>("CursorLockToggle", options));
+        var cursorLock = Add<Toggle>("CursorLockToggle", options);
+        Set(gamePlay, "mousetrap_Toggle", cursorLock);
+        cursorLock.onValueChanged.AddListener(gamePlay.CursorLockBtn); // the toggle's On Value Changed
 
         GameObject feedbackGo = Ui("Feedback", options);
         Set(feedbackGo.AddComponent<FeedbackManager>(), "_FeedbackUI", Add<TMP_InputField>("FeedbackInput", feedbackGo.transform));
@@ -104,9 +108,11 @@ public static class MainGameScene
         gm.startText = LText("StartText", titleGo.transform, "StartDoor");
         gm.startText2 = LText("StartText2", titleGo.transform, "DoorKnock");
         gm.stars = Many<GameObject>("Star", 3, titleGo.transform, false);
+        // IconUIs belong to the title (hidden on entering the lobby, shown back at the title); the manual
+        // and eye buttons are the shift's, hidden only by the day-9 ending.
         gm.IconUIs = Ui("IconUIs", ui);
-        Set(gm, "manualBTN", Ui("ManualButton", gm.IconUIs.transform));
-        Set(gm, "eyeBTN", Ui("EyeButton", gm.IconUIs.transform));
+        Set(gm, "manualBTN", Ui("ManualButton", ui));
+        Set(gm, "eyeBTN", Ui("EyeButton", ui));
         gm._RaderUI = Ui("RaderUI", ui);
         gm.newManual = Ui("NewManual", ui, false);
         gm.unendingBTN = Ui("UnendingButton", ui, false);
@@ -171,6 +177,11 @@ public static class MainGameScene
         Fill(roulette);
 
         // ---- ItemManager: two slots, 18 item icons, 4 sell/upgrade buttons ----
+        // The description panel comes first: its texts' Start (which takes the authored text as key) runs
+        // before ItemManager.Start hides it, not at the first hover, after the hover has set the keys.
+        GameObject itemDesc = Ui("ItemDesc", ui);
+        LocalizedText itemName = LText("ItemName", itemDesc.transform);
+        LocalizedText itemDescText = LText("ItemDescText", itemDesc.transform);
         var items = Go("ItemManager").AddComponent<ItemManager>();
         Transform slots = Ui("ItemSlots", ui).transform;
         items.ItemsID = new IDs[2];
@@ -182,9 +193,9 @@ public static class MainGameScene
         items.id = new int[2];
         items.ItemIcons = Many<Sprite>("Item", 18, null);
         items.ItemRemoveBTN = Many<GameObject>("RemoveButton", 4, slots, false);
-        items.itemDesc = Ui("ItemDesc", ui); // ItemManager.Start hides it, after its texts' Start
-        items.itemNameText = LText("ItemName", items.itemDesc.transform);
-        items.itemDescText = LText("ItemDescText", items.itemDesc.transform);
+        items.itemDesc = itemDesc;
+        items.itemNameText = itemName;
+        items.itemDescText = itemDescText;
         items._ItemSlot = Add<Image>("ScannerSlot", slots, false);
         items._ItemSlot2 = Add<Image>("ScannerSlot2", slots, false);
 
@@ -295,7 +306,8 @@ public static class MainGameScene
 
         var statistics = Go("StatisticsManager").AddComponent<StatisticsManager>();
         statistics.statTexts = Many<TMP_Text>("Stat", 8, Ui("Statistics", options).transform);
-        var eye = Go("EyeManager").AddComponent<EyeManager>();
+        // EyeManager on the eye button: its EventTrigger calls Imagination(true/false) on press and release.
+        var eye = GetGo(gm, "eyeBTN").AddComponent<EyeManager>();
         eye.guideT = Ui("EyeGuide", ui, false);
         Fill(eye);
         Fill(Go("SteamAchievement").AddComponent<SteamAchievement>());
@@ -389,6 +401,11 @@ public static class MainGameScene
     static GameObject PlayingCardPanel(Transform parent)
     {
         (GameObject go, EventUnitManager unit) = EventPanel("PlayingCardMan", parent);
+        // The closing clip, when the third round sets CardOpen false: the O/X mark, the result, the panel off.
+        Animator anim = go.GetComponent<Animator>();
+        anim.AddEffect("!CardOpen", 0.5f, "ShowOX");
+        anim.AddEffect("!CardOpen", 1.5f, "Decision");
+        anim.AddEffect("!CardOpen", 2f, go, false);
         var man = go.AddComponent<PlayingCardManManager>();
         Set(man, "eventUnit", unit);
         man.playingCards = new PlayingCard[3];
@@ -554,6 +571,9 @@ public static class MainGameScene
         TMP_Text newManual = Text("NewManual", t, "", false);
         GameObject nameUi = Ui("NameUI", t, false);
         Animator nameAnim = nameUi.AddComponent<Animator>();
+        // The name panel's clip, played when SetName enables the animator: the panel closes at its end
+        // (ResetName's one-frame pulse does not reach it).
+        nameAnim.AddEffect("", 0.5f, nameUi, false);
         TMP_InputField nameInput = Add<TMP_InputField>("NameInput", nameUi.transform);
         TMP_Text name = Text("Name", t);
         GameObject rewards = Ui("Rewards", t);

@@ -97,7 +97,8 @@ public static class Prefabs
 
     static GameObject OutsideRunner()
     {
-        GameObject go = Unit("E6_OutsideRunner", 12f);
+        // Its count (10 s) ends before the open doors' own 11 s close, so waiting it out is a loss.
+        GameObject go = Unit("E6_OutsideRunner");
         go.AddComponent<OutsideRunner>().runner = Go("Runner", go.transform, false);
         return Done(go);
     }
@@ -298,10 +299,15 @@ public static class Prefabs
         var lists = new AbnormalData[7];
         var all = new System.Collections.Generic.List<GameObject>();
         GameObject[][] days = { day0, day1, day2, day3, day4, day5, later };
+        // GAME_VISITOR (a prefab name, e.g. E2_Insider) makes it the only visitor of every day.
+        string only = Environment.GetEnvironmentVariable("GAME_VISITOR");
+        GameObject[] one = Array.FindAll(Array.ConvertAll(days, d => Array.Find(d, u => u.name == only)), u => u != null);
+        // The boss's alter egos (A1_Cassian1 to 3) may be picked the same way.
+        if (one.Length == 0 && only != null) one = Array.FindAll(CassianUnits().abnormalData, u => u.name == only);
         for (int d = 0; d < 7; d++)
         {
             all.AddRange(days[d]);
-            lists[d] = Units(all.ToArray());
+            lists[d] = Units(one.Length > 0 ? one : all.ToArray());
             lists[d].name = "Day" + d;
         }
         return lists;

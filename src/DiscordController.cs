@@ -35,6 +35,17 @@ public class DiscordController : MonoBehaviour
 
     void Start()
     {
+        // The copy carried over from an earlier scene survives, and the newly loaded one destroys
+        // itself before it touches Discord.
+        if (FindObjectsOfType<DiscordController>().Length > 1)
+        {
+            Destroy(gameObject); // 새로 생성된 인스턴스 파괴
+            return;
+        }
+        else
+        {
+            DontDestroyOnLoad(gameObject); // 씬 전환 시 유지
+        }
         // Text that stays if Discord is not running or initialization throws.
         _Day = "Accessing The BACKGATE...";
         if (IsDiscordRunning()) // Discord가 실행 중인 경우에만 초기화
@@ -88,17 +99,6 @@ public class DiscordController : MonoBehaviour
                 UnityEngine.Debug.LogError("Discord 초기화 실패: " + ex.Message);
                 isDiscordRunning = false;
             }
-        }
-
-        // The copy carried over from an earlier scene survives, and the newly loaded one destroys
-        // itself.
-        if (FindObjectsOfType<DiscordController>().Length > 1)
-        {
-            Destroy(gameObject); // 새로 생성된 인스턴스 파괴
-        }
-        else
-        {
-            DontDestroyOnLoad(gameObject); // 씬 전환 시 유지
         }
     }
 

@@ -197,6 +197,7 @@ public class GameOverManager : MonoBehaviour
             // Stops CurGameWin before it adds anything more to Pojet; this block then applies the
             // whole formula in one step.
             StopAllCoroutines();
+            Pojet = 0;
             _InfoText.text = "<size=12>" + GameManager.Inst.dayText2.text + "</size>" + " - " + string.Format("{0:00}:{1:00}:{2:00}\n", GameManager.Inst.Hour, GameManager.Inst.Minute, GameManager.Inst.Second) +
                 "<size=15><b>//:</b> " + MainManuManager.Inst.statData._Name + "</size>" +
                 "\nState: ";

@@ -37,6 +37,42 @@ public static class Play
         Engine.Run(seconds);
     }
 
+    // A shift on `day` (days 2 to 5 have no radio dialogue) with one visitor, a prefab name such as
+    // "E2_Insider", as the only unit of the day (GAME_VISITOR), entered through door 0 as the player does.
+    public static void Shift(string visitor, int day = 2)
+    {
+        NewSave(day);
+        Environment.SetEnvironmentVariable("GAME_VISITOR", visitor);
+        try { Start(); }
+        finally { Environment.SetEnvironmentVariable("GAME_VISITOR", null); }
+        Hover(LVManager.Inst.doorsPos[0].door);
+        Hold(0, 1);
+        Engine.Run(1.6f);
+        Click();
+    }
+
+    // Plays until the visitor stands behind a door (at most `seconds`), and points at its door.
+    public static UnitManager Visitor(float seconds = 20f)
+    {
+        for (float t = 0; t < seconds; t += 1f / 60)
+        {
+            UnitManager unit = UnityEngine.Object.FindObjectOfType<UnitManager>();
+            if (unit != null)
+            {
+                Hover(unit.door);
+                return unit;
+            }
+            Engine.Step();
+        }
+        throw new Exception("no visitor came");
+    }
+
+    // The pointer over this door and no other (DoorManager.ReadyMain is the doors' hover event).
+    public static void Hover(DoorManager door)
+    {
+        foreach (DoorsPos p in LVManager.Inst.doorsPos) p.door.ReadyMain(p.door == door);
+    }
+
     public static T Find<T>(int index = 0) where T : UnityEngine.Object => UnityEngine.Object.FindObjectsOfType<T>()[index];
 
     public static void Click(int button = 0)

@@ -121,6 +121,13 @@ namespace Steamworks
             return true;
         }
 
+        // Clears the user's stats, and with bAchievementsToo the achievements (leaderboards stay).
+        public static bool ResetAllStats(bool bAchievementsToo)
+        {
+            if (bAchievementsToo) achieved.Clear();
+            return true;
+        }
+
         // Every board name is found.
         public static SteamAPICall_t FindLeaderboard(string pchLeaderboardName)
         {

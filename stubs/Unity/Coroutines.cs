@@ -78,7 +78,6 @@ namespace UnityEngine
                 switch (waitingOn)
                 {
                     case WaitForSeconds _: return Engine.ScaledNow >= resumeAt;
-                    case WaitForSecondsRealtime _: return Engine.UnscaledNow >= resumeAt;
                     case CustomYieldInstruction c: return !c.keepWaiting;
                     case AsyncOperation a: return a.isDone;
                     case Coroutine c: return c.done;
@@ -113,7 +112,9 @@ namespace UnityEngine
                 }
                 waitingOn = top.Current;
                 if (waitingOn is WaitForSeconds w) resumeAt = Engine.ScaledNow + w.seconds;
-                if (waitingOn is WaitForSecondsRealtime r) resumeAt = Engine.UnscaledNow + r.seconds;
+                // As in Unity, a yielded CustomYieldInstruction is asked at once (WaitForSecondsRealtime starts
+                // its wait there); one instance shared by several coroutines keeps one deadline.
+                if (waitingOn is CustomYieldInstruction y && !y.keepWaiting) waitingOn = null;
                 if (waitingOn is IEnumerator nested && !(waitingOn is CustomYieldInstruction))
                 {
                     stack.Push(nested);

@@ -48,7 +48,18 @@ namespace UnityEngine
 
     public class Cursor
     {
-        public static CursorLockMode lockState { get; set; }
+        static CursorLockMode mode;
+
+        // A change prints a line, where a real window would confine or free the pointer.
+        public static CursorLockMode lockState
+        {
+            get { return mode; }
+            set
+            {
+                if (value != mode) Engine.Print("cursor: " + value);
+                mode = value;
+            }
+        }
         public static bool visible { get; set; } = true;
     }
 

@@ -1,0 +1,453 @@
+// The door visitors, part 2 (J102 to J116): each one alone in the day's unit list, spawned behind a door in a
+// shift, played both ways: the player's right move sends it away, the wrong one deals its damage.
+using Stubs;
+using UnityEngine;
+using Xunit;
+
+public class VisitorTests2
+{
+    static void Open(DoorManager door)
+    {
+        Play.Hover(door);
+        Play.Hold(0, 0.6f);
+    }
+
+    static void Shut(DoorManager door)
+    {
+        Play.Hover(door);
+        Play.Click();
+    }
+
+    static void Knock(DoorManager door)
+    {
+        Play.Hover(door);
+        Play.Click(1);
+    }
+
+    // The eye button held for a moment (its EventTrigger: pointer down, pointer up).
+    static void Eye(float seconds = 0.1f)
+    {
+        EyeManager.Inst.Imagination(true);
+        Engine.Run(seconds);
+        EyeManager.Inst.Imagination(false);
+        Engine.Step();
+    }
+
+    // Opens `n` doors other than this one.
+    static void OpenOthers(DoorManager door, int n)
+    {
+        foreach (DoorsPos p in LVManager.Inst.doorsPos)
+            if (p.door != door && !p.door.doorIsOpen && n-- > 0) Open(p.door);
+    }
+
+    static DoorManager Other(DoorManager door) => LVManager.Inst.doorsPos[door.doorID == 0 ? 1 : 0].door;
+
+    static void Hurt(string code)
+    {
+        Assert.Equal(2f, GameManager.Inst.HP);
+        Assert.Equal(code, GameOverManager.deathMessage);
+    }
+
+    static bool Shown(string name) => System.Array.Exists(Object.FindObjectsOfType<SpriteRenderer>(), r => r.name == name);
+
+    static void Unhurt() => Assert.Equal(3f, GameManager.Inst.HP);
+
+    // The pointer at a screen offset from the centre in world units at the camera's size: x 4.5 turns
+    // the view right (target x 3), 0 brings it back.
+    static void Look(float x)
+    {
+        Camera cam = CameraManager.Inst.cam;
+        Engine.MousePosition = new Vector3(Screen.width / 2f + x * Screen.height / 2f / cam.orthographicSize, Screen.height / 2f, 0f);
+        Engine.Run(0.1f);
+    }
+
+    [Fact]
+    public void DoorManHurtsWhenItsDoorClosesAndGoesWithThreeOpenDoorsAndTheEye()
+    {
+        Play.Shift("D6_DoorMan", 4);
+        UnitManager unit = Play.Visitor();
+        Open(unit.door);
+        Assert.True(unit.GetComponent<Animator>().GetBool("show"));
+        Shut(unit.door);
+        Hurt("D6");
+        Assert.False(unit.gameObject.activeSelf);
+
+        Play.Shift("D6_DoorMan", 4);
+        unit = Play.Visitor();
+        Open(unit.door);
+        Eye();
+        Assert.True(unit.gameObject.activeSelf);
+        OpenOthers(unit.door, 2);
+        Eye();
+        Assert.False(unit.gameObject.activeSelf);
+        Assert.False(unit.door.doorIsOpen);
+        Unhurt();
+    }
+
+    // Steps until the clock's whole second is a multiple of 5 less one, at its .6: a hold of 0.6 s from
+    // then opens the door early in the next multiple of 5.
+    static void WaitForFiveLessOne()
+    {
+        while ((int)GameManager.Inst.Second % 5 != 4 || GameManager.Inst.Second % 1f < 0.6f) Engine.Step();
+    }
+
+    [Fact]
+    public void HealerLetsInOnAMultipleOfFiveAndHurtsOnAnyOtherSecond()
+    {
+        Play.Shift("D6_Healer", 4);
+        UnitManager unit = Play.Visitor();
+        Healer healer = unit.GetComponent<Healer>();
+        Open(unit.door);
+        Assert.False(unit.door.doorIsOpen);
+        while (!healer._Text.gameObject.activeSelf) Engine.Step();
+        Assert.Equal("Hello? Is there anyone there?", healer._Text.text);
+        WaitForFiveLessOne();
+        Engine.Run(1.5f);
+        Open(unit.door);
+        Hurt("D6");
+        Assert.False(unit.gameObject.activeSelf);
+        Assert.False(unit.door.doorIsOpen);
+
+        Play.Shift("D6_Healer", 4);
+        unit = Play.Visitor();
+        healer = unit.GetComponent<Healer>();
+        while (!healer._Text.gameObject.activeSelf) Engine.Step();
+        WaitForFiveLessOne();
+        Open(unit.door);
+        Assert.Equal(0, (int)GameManager.Inst.Second % 5);
+        Assert.False(unit.gameObject.activeSelf);
+        Unhurt();
+    }
+
+    [Fact]
+    public void HealerLeftWaitingHurtsAfterSixteenSeconds()
+    {
+        Play.Shift("D6_Healer", 4);
+        UnitManager unit = Play.Visitor();
+        Engine.Run(15.8f);
+        Unhurt();
+        Engine.Run(0.3f);
+        Hurt("D6");
+        Assert.False(unit.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ADimensionDoorIsEscapedByTenClicksAndHurtsWhenItsGaugeRunsOut()
+    {
+        Play.Shift("D7_ADimensionDoor", 5);
+        UnitManager unit = Play.Visitor();
+        var dimension = unit.GetComponent<ADimensionDoor>();
+        Open(unit.door);
+        Assert.True(CameraManager.Inst.noCam);
+        Assert.True(dimension.repeatGageBar.gameObject.activeSelf);
+        Engine.Run(2f);
+        Hurt("D7");
+        Assert.False(unit.gameObject.activeSelf);
+        Assert.False(unit.door.doorIsOpen);
+        Assert.False(CameraManager.Inst.noCam);
+
+        Play.Shift("D7_ADimensionDoor", 5);
+        unit = Play.Visitor();
+        Open(unit.door);
+        for (int i = 0; i < 10; i++) Play.Click();
+        Assert.False(unit.gameObject.activeSelf);
+        Assert.False(unit.door.doorIsOpen);
+        Assert.False(unit.door.noDoor);
+        Assert.False(CameraManager.Inst.noCam);
+        Unhurt();
+    }
+
+    [Fact]
+    public void AnotherWallReopensAndHurtsUntilEveryDoorIsOpenThenLeavesAfterItsCloses()
+    {
+        Play.Shift("D7_AnotherWall", 5);
+        UnitManager unit = Play.Visitor();
+        Open(unit.door);
+        Assert.True(Play.Printed("sound: openMouthSFX"));
+        Shut(unit.door);
+        Assert.True(unit.door.doorIsOpen);
+        Hurt("D7");
+        Assert.True(unit.gameObject.activeSelf);
+
+        Play.Shift("D7_AnotherWall", 5);
+        unit = Play.Visitor();
+        Open(unit.door);
+        OpenOthers(unit.door, 4);
+        int closes = 0;
+        while (unit.gameObject.activeSelf && closes < 7)
+        {
+            Shut(unit.door);
+            closes++;
+        }
+        Assert.False(unit.gameObject.activeSelf);
+        Assert.InRange(closes, 3, 6);
+        Unhurt();
+    }
+
+    [Fact]
+    public void ErrorTargetFloodsAfterAKnockGoesWithTheEyeAndHurtsWhenItsTimerEnds()
+    {
+        Play.Shift("I4_ErrorTarget", 3);
+        UnitManager unit = Play.Visitor();
+        var error = unit.GetComponent<ErrorTarget>();
+        Engine.Run(1f);
+        Assert.False(error.error);
+        Knock(unit.door);
+        Engine.Run(1.5f);
+        Assert.True(error.cam.childCount > 10);
+        Eye();
+        Assert.False(unit.gameObject.activeSelf);
+        Unhurt();
+
+        Play.Shift("I4_ErrorTarget", 3);
+        unit = Play.Visitor();
+        Knock(unit.door);
+        Engine.Run(7.9f);
+        Unhurt();
+        Engine.Run(0.2f);
+        Hurt("I4");
+        Assert.False(unit.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void EyeBlinkerGoesWhenItsDoorOpensUnderTheEyeAndHurtsWhenItsCountEnds()
+    {
+        Play.Shift("I4_EyeBlinker", 3);
+        UnitManager unit = Play.Visitor();
+        Knock(unit.door);
+        Engine.Run(1f);
+        Assert.True(unit.inDoor);
+        Assert.True(Shown("EyeBlink(Clone)"));
+        EyeManager.Inst.Imagination(true);
+        Open(unit.door);
+        EyeManager.Inst.Imagination(false);
+        Assert.False(unit.gameObject.activeSelf);
+        Assert.False(Shown("EyeBlink(Clone)"));
+        Unhurt();
+
+        Play.Shift("I4_EyeBlinker", 3);
+        unit = Play.Visitor();
+        Knock(unit.door);
+        Engine.Run(6.1f);
+        Hurt("I4");
+        Assert.False(unit.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ProKnockerKnocksBackGarblesTheClockGoesWithTheEyeAndHurtsWhenItsDoorOpens()
+    {
+        Play.Shift("I1_ProKnocker", 2);
+        UnitManager unit = Play.Visitor();
+        Knock(unit.door);
+        Engine.Run(4.5f);
+        Assert.True(GameManager.Inst.noTimer);
+        IllusionManager illusion = Object.FindObjectOfType<IllusionManager>();
+        Assert.NotNull(illusion);
+        Eye();
+        Assert.False(unit.gameObject.activeSelf);
+        Assert.False(GameManager.Inst.noTimer);
+        Assert.False(illusion.gameObject.activeSelf);
+        Unhurt();
+
+        Play.Shift("I1_ProKnocker", 2);
+        unit = Play.Visitor();
+        Open(unit.door);
+        Hurt("I1");
+        Assert.False(unit.gameObject.activeSelf);
+        Assert.False(unit.door.doorIsOpen);
+    }
+
+    [Fact]
+    public void ShadowManIgnoresAnEarlyOpeningGoesWithTheEyeAtTheEndAndHurtsWhenOpenedThen()
+    {
+        Play.Shift("I2_ShadowMan", 2);
+        UnitManager unit = Play.Visitor();
+        var shadow = unit.GetComponent<ShadowMan>();
+        Open(unit.door);
+        Eye();
+        Assert.True(unit.gameObject.activeSelf);
+        Shut(unit.door);
+        while (!shadow.ready) Engine.Step();
+        Eye();
+        Assert.False(unit.gameObject.activeSelf);
+        Unhurt();
+
+        Play.Shift("I2_ShadowMan", 2);
+        unit = Play.Visitor();
+        shadow = unit.GetComponent<ShadowMan>();
+        while (!shadow.ready) Engine.Step();
+        Open(unit.door);
+        Hurt("I2");
+        Assert.False(unit.gameObject.activeSelf);
+        Assert.False(unit.door.doorIsOpen);
+    }
+
+    [Fact]
+    public void CardManAndAltarOpenTheirPanelsWhenTheirDoorOpensAndScanJustLeaves()
+    {
+        Play.Shift("CardMan", 2);
+        UnitManager unit = Play.Visitor();
+        Engine.Run(1f);
+        Assert.True(unit.gameObject.activeSelf);
+        Open(unit.door);
+        Assert.False(unit.gameObject.activeSelf);
+        Assert.True(LVManager.Inst.playingCardMan.activeSelf);
+
+        Play.Shift("Altar", 4);
+        unit = Play.Visitor();
+        Open(unit.door);
+        Assert.False(unit.gameObject.activeSelf);
+        Assert.True(LVManager.Inst.altarMonitor.activeSelf);
+
+        Play.Shift("Scan", 3);
+        unit = Play.Visitor();
+        Engine.Step();
+        Assert.False(unit.gameObject.activeSelf);
+        Assert.True(LVManager.Inst.creation);
+        Unhurt();
+    }
+
+    [Fact]
+    public void FakeItemTakenCostsAPointAndHurtsAndGoesWhenItsDoorCloses()
+    {
+        Play.Shift("I3_FakeItem", 3);
+        UnitManager unit = Play.Visitor();
+        GameManager.Inst.point = 2;
+        Open(unit.door);
+        Assert.True(CursorManager.itemGet);
+        Play.Click(1);
+        Hurt("I3");
+        Assert.Equal(1, GameManager.Inst.point);
+        Assert.False(unit.gameObject.activeSelf);
+        Assert.False(CursorManager.itemGet);
+
+        Play.Shift("I3_FakeItem", 3);
+        unit = Play.Visitor();
+        Open(unit.door);
+        Shut(unit.door);
+        Assert.False(unit.gameObject.activeSelf);
+        Assert.False(CursorManager.itemGet);
+        Unhurt();
+    }
+
+    [Fact]
+    public void NoLighterFlickersGoesWithThreeOpenDoorsAndTheEyeAndHurtsWhenItsCountEnds()
+    {
+        Play.Shift("I5_NoLighter", 4);
+        UnitManager unit = Play.Visitor();
+        Engine.Run(1f);
+        Assert.False(RouletteManager.Inst.creation);
+        OpenOthers(null, 3);
+        Eye();
+        Assert.False(unit.gameObject.activeSelf);
+        Assert.Equal(Color.white, CameraManager.Inst.lighter.color);
+        Assert.True(RouletteManager.Inst.creation);
+        Unhurt();
+
+        Play.Shift("I5_NoLighter", 4);
+        unit = Play.Visitor();
+        Engine.Run(9.8f);
+        Unhurt();
+        Engine.Run(0.3f);
+        Hurt("I5");
+        Assert.False(unit.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void DarkLordTrapsOnCloseIsShakenOffByTenSwingsAndHurtsByItsAttackClip()
+    {
+        Play.Shift("I6_DarkLord", 4);
+        UnitManager unit = Play.Visitor();
+        Engine.Step();
+        Assert.True(unit.door.doorIsOpen);
+        Assert.False(GameManager.Inst.scanner.move);
+        Shut(unit.door);
+        Assert.True(unit.GetComponent<DarkLord>().trap);
+        Engine.Run(6.2f);
+        Hurt("I6");
+        Assert.True(unit.gameObject.activeSelf);
+        Engine.Run(5f);
+        Assert.Equal(1f, GameManager.Inst.HP);
+        Assert.False(unit.gameObject.activeSelf);
+
+        Play.Shift("I6_DarkLord", 4);
+        unit = Play.Visitor();
+        Shut(unit.door);
+        for (int i = 0; i < 10; i++)
+        {
+            Look(i % 2 == 0 ? 4.5f : -4.5f);
+            Look(0f);
+        }
+        Assert.False(unit.gameObject.activeSelf);
+        Assert.True(GameManager.Inst.scanner.move);
+        Unhurt();
+    }
+
+    [Fact]
+    public void UnderwaterHurtsEveryFewSecondsUntilTheViewTurnsFifteenTimes()
+    {
+        Play.Shift("I7_Underwater", 5);
+        UnitManager unit = Play.Visitor();
+        Play.Click(1);
+        Assert.True(Play.Printed("sound: waves"));
+        Engine.Run(7.1f);
+        Hurt("I7");
+        Engine.Run(2f);
+        Assert.Equal(1f, GameManager.Inst.HP);
+
+        Play.Shift("I7_Underwater", 5);
+        unit = Play.Visitor();
+        for (int i = 0; i < 15; i++)
+        {
+            Look(i % 2 == 0 ? 4.5f : -4.5f);
+            Look(0f);
+        }
+        Assert.False(unit.gameObject.activeSelf);
+        Unhurt();
+    }
+
+    [Fact]
+    public void EchoingGoesWithTheEyeOnlyOnceReadyAndHurtsByItsAttackClip()
+    {
+        Play.Shift("U3_Echoing", 7);
+        UnitManager unit = Play.Visitor();
+        Eye();
+        Assert.True(unit.gameObject.activeSelf);
+        Engine.Run(2.2f);
+        Eye();
+        Assert.False(unit.gameObject.activeSelf);
+        Unhurt();
+
+        Play.Shift("U3_Echoing", 7);
+        unit = Play.Visitor();
+        Engine.Run(7.1f);
+        Hurt("U3");
+        Assert.False(unit.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void CassianAlterEgoOpensThreeDoorsShutsThemWhenItsOwnClosesFirstAndHurtsOtherwise()
+    {
+        Play.Shift("A1_Cassian1", 7);
+        UnitManager unit = Play.Visitor();
+        Engine.Run(0.6f);
+        int open = 0;
+        foreach (DoorsPos p in LVManager.Inst.doorsPos) if (p.door.doorIsOpen) open++;
+        Assert.Equal(3, open);
+        Shut(unit.door);
+        Assert.False(unit.gameObject.activeSelf);
+        foreach (DoorsPos p in LVManager.Inst.doorsPos) Assert.False(p.door.doorIsOpen);
+        Unhurt();
+
+        Play.Shift("A1_Cassian1", 7);
+        unit = Play.Visitor();
+        Engine.Run(0.6f);
+        int oxygen = GameManager.Inst.scanner.oxygen;
+        DoorManager alterEgo = null;
+        foreach (DoorsPos p in LVManager.Inst.doorsPos) if (p.door.doorIsOpen && p.door != unit.door) alterEgo = p.door;
+        Shut(alterEgo);
+        Hurt("A1");
+        Assert.True(GameManager.Inst.scanner.oxygen <= oxygen - oxygen / 2);
+        Assert.False(unit.gameObject.activeSelf);
+    }
+}
