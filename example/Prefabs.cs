@@ -172,8 +172,9 @@ public static class Prefabs
         OwnSound(go, "adWind");
         var a = go.AddComponent<ADimensionDoor>();
         a.repeatGageBar = Add<Image>("Gage", go.transform);
-        a.clickB = Add<Animator>("ClickB", go.transform, false);
         a._ADimension = Go("ADimension", go.transform, false);
+        // The click prompt is part of the other dimension, shown with it.
+        a.clickB = Add<Animator>("ClickB", a._ADimension.transform);
         return Done(go);
     }
 
@@ -322,7 +323,9 @@ public static class Prefabs
             GameObject go = Unit("A1_Cassian" + (i + 1));
             var c = go.AddComponent<BossUnitCassian>();
             c._Type = (BossUnitCassian.type)i;
-            c.alterEgo = new[] { Go("AlterEgo0", go.transform, false), Go("AlterEgo1", go.transform, false) };
+            // a1's alter egos are shown: the code only moves them to the two doors it opens.
+            c.alterEgo = new[] { Go("AlterEgo0", go.transform, i == 0), Go("AlterEgo1", go.transform, i == 0) };
+            foreach (GameObject ego in c.alterEgo) ego.AddComponent<SpriteRenderer>();
             units[i] = Done(go);
         }
         return Units(units);
@@ -343,9 +346,12 @@ public static class Prefabs
         GameObject coder = SideUnit("D1_RandomCoder", typeof(EHWUnitManager));
         OwnSound(coder, "runnig");
         coder.AddComponent<RandomCoder>();
+        // AbaddonClone's own timer is an inspector value: 5 s, as EchoUnradar's.
+        GameObject abaddon = SideUnit("D1_AbaddonClone", typeof(EHWUnitManager), typeof(AbaddonClone));
+        abaddon.GetComponent<AbaddonClone>().timer = 5f;
         return Units(
             Done(SideUnit("D1_EHWUnit", typeof(EHWUnitManager))),
-            Done(SideUnit("D1_AbaddonClone", typeof(EHWUnitManager), typeof(AbaddonClone))),
+            Done(abaddon),
             Done(SideUnit("D1_EchoUnradar", typeof(EHWUnitManager), typeof(EchoUnradar))),
             Done(coder),
             Done(SideUnit("D1_NonExistent", typeof(NonExistent))),
@@ -362,6 +368,8 @@ public static class Prefabs
         if (animated) go.AddComponent<Animator>();
         var art = go.AddComponent<ArtWorkUnitManager>();
         art.startCountBar = Add<Image>("StartCountBar", go.transform, false);
+        // Degrees per unit of "Mouse X" while dragging (0.1 a pixel): 100 px turn it 20 degrees.
+        art.rotationSpeed = 2f;
         go.AddComponent(variant);
         return Done(go);
     }

@@ -82,6 +82,16 @@ static class Program
             case "mouse":
                 Engine.MousePosition = Camera.main.WorldToScreenPoint(new Vector3(Num(w[1]), Num(w[2]), 0f));
                 break;
+            case "drag":
+                // Button B pressed where the pointer is, the pointer moved to world point X, Y the next
+                // frame, then released.
+                Engine.SetMouseButton(int.Parse(w[1]), true);
+                Engine.Step();
+                Engine.MousePosition = Camera.main.WorldToScreenPoint(new Vector3(Num(w[2]), Num(w[3]), 0f));
+                Engine.Step();
+                Engine.SetMouseButton(int.Parse(w[1]), false);
+                Engine.Step();
+                break;
             case "call":
                 Call(w[1], w[2], w.Length > 3 ? string.Join(" ", w.Skip(3)) : null);
                 break;
@@ -123,6 +133,9 @@ static class Program
             n = int.Parse(what.Substring(hash + 1));
         }
         var byType = All().SelectMany(x => x.go.GetComponents<Component>()).Where(c => c.GetType().Name == name).ToList();
+        // A button, EventTrigger or animation event reaches only shown objects, not a visitor already gone.
+        var shown = byType.Where(c => c.gameObject.activeInHierarchy).ToList();
+        if (shown.Count > 0) byType = shown;
         if (byType.Count > 0)
         {
             if (n >= byType.Count) throw new Exception($"only {byType.Count} {name}");

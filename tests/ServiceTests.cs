@@ -37,7 +37,8 @@ public class ServiceTests
         Play.Click();
     }
 
-    // Day 7 with the endless deep task, ended at once with the unending button: the day is won.
+    // Day 7: in the lobby a proposal (if any) and the endless deep task (boss -2), started with its button;
+    // `during` plays in the shift; then the unending button lowers the goal to the score and the day is won.
     static void WinEndlessDay(int proposal = 0, Action during = null)
     {
         Play.Hover(LVManager.Inst.doorsPos[0].door);

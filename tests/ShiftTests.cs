@@ -40,6 +40,7 @@ public class ShiftTests
         Shift(2);
         Assert.True(GameManager.startGame);
         DoorManager door = Door(1);
+        int counted = StatisticsManager.Inst.statData.doorOpenClosed;
         door.ReadyMain(true);
         Play.Hold(0, 0.3f);
         Assert.False(door.doorIsOpen);
@@ -50,6 +51,7 @@ public class ShiftTests
         Play.Click(0);
         Assert.False(door.doorIsOpen);
         Assert.False(door.sideDoor.activeSelf);
+        Assert.Equal(counted + 2, StatisticsManager.Inst.statData.doorOpenClosed);
 
         Play.Hold(0, 0.7f);
         door.ReadyMain(false);
@@ -98,11 +100,13 @@ public class ShiftTests
         DoorManager door = Door(2);
         door.ReadyMain(true);
         Engine.Lines.Clear();
+        int knocks = StatisticsManager.Inst.statData.knockNumber;
         Engine.SetMouseButton(1, true);
         Engine.Step();
         Engine.SetMouseButton(1, false);
         Assert.True(door.knocking);
         Assert.True(Play.Printed("sound: knock"));
+        Assert.Equal(knocks + 1, StatisticsManager.Inst.statData.knockNumber);
         Engine.Run(0.6f);
         Assert.False(door.knocking);
 
@@ -139,10 +143,17 @@ public class ShiftTests
     }
 
     [Fact]
-    public void TheFlashlightFollowsThePointerAndItsButtonSwitchesIt()
+    public void TheFlashlightFollowsThePointerOutsideTheLobbyAndItsButtonSwitchesIt()
     {
-        Shift(2);
+        Play.NewSave(2);
+        Play.Start();
         Transform light = GameManager.Inst.flashlight;
+        Open(0);
+        Engine.MousePosition = Camera.main.WorldToScreenPoint(new Vector3(4f, -2f, 0f));
+        Engine.Run(1.6f);
+        Assert.Equal(Door(0).transform.position, light.position);
+        Close(0);
+
         Engine.MousePosition = Camera.main.WorldToScreenPoint(new Vector3(4f, -2f, 0f));
         Engine.Run(0.5f);
         Vector3 target = Camera.main.ScreenToWorldPoint(Engine.MousePosition);
@@ -301,7 +312,26 @@ public class ShiftTests
         Assert.InRange(roulette.creationTimer2, 4f, 6f);
     }
 
-    // The poster (or coin) spawned at once, as the timer would, and its door.
+    [Fact]
+    public void InTrainingEverySpawnIsAPoster()
+    {
+        Shift(0);
+        Play.Key(KeyCode.LeftShift);
+        RouletteManager roulette = RouletteManager.Inst;
+        for (int i = 0; i < 10; i++)
+        {
+            roulette.creation = true;
+            roulette.creationTimer = 0.001f;
+            roulette.creationTimer2 = 100f;
+            Engine.Step();
+            Assert.False(roulette.creation);
+            PosterManager poster = GameManager.Inst.posters.Last().GetComponent<PosterManager>();
+            Assert.NotNull(poster);
+            Assert.False(poster.coin);
+        }
+    }
+
+    // A poster (or coin) spawned at once, as the timer does at 0.
     static PosterManager Spawn(bool coin)
     {
         RouletteManager.Inst.createPoster(false, coin);
@@ -315,7 +345,7 @@ public class ShiftTests
     {
         Shift(2);
         PosterManager poster = Spawn(false);
-        RouletteManager.Inst.creation = false;
+        RouletteManager.Inst.creation = false; // as after a spawn: the collected poster re-arms it
         Open(poster.door.doorID);
         Assert.True(CursorManager.itemGet);
         Engine.Lines.Clear();
@@ -461,14 +491,17 @@ public class ShiftTests
         Assert.InRange(gm.scanner.oxygen, gm.scanner.oxygenMax - 2, gm.scanner.oxygenMax);
 
         gm.HP = 2f;
+        gm.PlusHP();
+        Assert.False(gm.HPBar[0].activeSelf);
         gm.refilID = 1;
         gm.oxygenPlus = true;
         Engine.Run(5.1f);
         Assert.Equal(3f, gm.HP);
+        Assert.True(gm.HPBar[0].activeSelf);
     }
 
     [Fact]
-    public void FromDay4TheFanAndGasComeOnAtHalfTheGoalAndCutTheOxygenFaster()
+    public void FromDay4TheFanAndGasComeOnAtHalfTheGoal()
     {
         Shift(3);
         GameManager gm = GameManager.Inst;
@@ -524,32 +557,26 @@ public class ShiftTests
             Assert.True(Play.Printed("sound: " + clip), clip);
     }
 
+    // Whether the easter-egg image flickers at the next minute rollover.
+    static bool FlickersOnANewMinute()
+    {
+        GameObject egg = (GameObject)Wiring.Get(GameManager.Inst, "easterEggImage");
+        GameManager.Inst.StartSec = Time.time - 60f;
+        Engine.Step();
+        Engine.Step();
+        bool shown = egg.activeSelf;
+        Engine.Run(1.5f);
+        return shown;
+    }
+
     [Fact]
     public void TheEasterEggFlickersOnNewMinutesFromDay4Only()
     {
         Shift(3);
-        GameObject egg = (GameObject)Wiring.Get(GameManager.Inst, "easterEggImage");
-        int shown = 0;
-        for (int i = 0; i < 10; i++)
-        {
-            Minutes(1);
-            if (egg.activeSelf) shown++;
-        }
-        Assert.Equal(0, shown);
+        Assert.DoesNotContain(true, Enumerable.Range(0, 10).Select(_ => FlickersOnANewMinute()).ToArray());
 
         Shift(7);
-        egg = (GameObject)Wiring.Get(GameManager.Inst, "easterEggImage");
-        bool seen = false;
-        GameManager.Inst.StartSec = Time.time - 60f;
-        for (int i = 0; i < 10 && !seen; i++)
-        {
-            GameManager.Inst.StartSec = Time.time - 60f;
-            Engine.Step();
-            Engine.Step();
-            seen = egg.activeSelf;
-            Engine.Run(1.5f);
-        }
-        Assert.True(seen);
+        Assert.Contains(true, Enumerable.Range(0, 10).Select(_ => FlickersOnANewMinute()).ToArray());
     }
 
     [Fact]
@@ -602,6 +629,8 @@ public class ShiftTests
         Assert.False(panel.activeSelf);
         Assert.True(MainManuManager.Manu);
         Assert.Equal(0f, Time.timeScale);
+        Play.Key(KeyCode.Tab);
+        Assert.False(panel.activeSelf);
     }
 
     [Fact]

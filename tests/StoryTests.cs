@@ -49,10 +49,13 @@ public class StoryTests
         Engine.Run(0.1f);
     }
 
-    // Plays until the line is typed out (the typewriter's event), then clicks on.
+    // Plays until the line is typed out (the typewriter's event, and the typewriter done with the text as
+    // the radio left it), then clicks on.
     static void Typed()
     {
-        for (int i = 0; i < 600 && !Radio.nextReady; i++) Engine.Step();
+        var typewriter = ((LocalizedText)Wiring.Get(Radio, "_Text")).GetComponent<Febucci.UI.TextAnimatorPlayer>();
+        for (int i = 0; i < 600 && (!Radio.nextReady || typewriter.visibleCharacters < Regex.Replace(Line, "<[^<>]*>", "").Length); i++)
+            Engine.Step();
     }
 
     static void Next(int lines = 1)
@@ -90,17 +93,18 @@ public class StoryTests
     public void AClickWhileTypingFinishesTheLineAndTheNextClickGoesOn()
     {
         Enter(1);
+        Next();
         Engine.Run(0.1f);
         Assert.False(Radio.nextReady);
         Play.Click();
         Assert.True(Radio.nextReady);
-        Assert.Equal(2, Radio.count);
-        Assert.Equal(Shown("S1-1"), Line);
+        Assert.Equal(3, Radio.count);
+        Assert.Equal(Shown("S1-2"), Line);
 
         Play.Click();
-        Assert.Equal(3, Radio.count);
+        Assert.Equal(4, Radio.count);
         Engine.Run(0.05f);
-        Assert.Equal(Shown("S1-2"), Line);
+        Assert.Equal(Shown("S1-3"), Line);
     }
 
     [Fact]
@@ -402,7 +406,7 @@ public class StoryTests
         Play.Start();
         Assert.False(GameOverManager.Inst.gameWin);
         GameManager.Inst.point = GameManager.Inst.pointMax;
-        Engine.Step();
+        Engine.Run(0.04f);                                          // a fixed step
         Assert.True(GameOverManager.Inst.gameWin);
         Assert.True(Field<GameObject>(GameOverManager.Inst, "gameWinUI").activeSelf);
         Engine.Step();
@@ -433,7 +437,7 @@ public class StoryTests
         Assert.Equal(3 + 15 - 3, GameOverManager.Inst.Pojet);
         Assert.EndsWith("15", Field<TMP_Text>(GameOverManager.Inst, "_TotalText").text);
         Assert.True(Field<GameObject>(GameOverManager.Inst, "nextDayBTN").activeSelf);
-        Assert.Equal(15, StatisticsManager.Inst.statData.highestScore);
+        Assert.Contains("\"highestScore\":15", File.ReadAllText(dir + "/SaveData/StatisticsData.json"));
         Assert.True(Play.Printed("steam: leaderboard HighScore 15"));
     }
 
@@ -441,7 +445,7 @@ public class StoryTests
     public void AKeyDuringTheTallyShowsTheSameTotalAtOnce()
     {
         WinDayTwoHurt();
-        Engine.Run(7f);                                             // state and posters are in
+        Engine.Run(6f);                                             // state and posters are in
         Assert.Equal(3 + 15, GameOverManager.Inst.Pojet);
         Play.Key(KeyCode.Space);
         Assert.Equal(3 + 15 - 3, GameOverManager.Inst.Pojet);
@@ -452,11 +456,10 @@ public class StoryTests
     [Fact]
     public void NextDaySavesTheDayAfterAndReloads()
     {
-        string dir = Play.NewSave(2);
         Enter(2);
-        dir = System.Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+        string dir = System.Environment.GetEnvironmentVariable("GAME_DATA_PATH");
         GameManager.Inst.point = 15;
-        Engine.Run(0.1f);
+        Engine.Run(12f);                                            // the tally, then the next-day button
         GameOverManager.Inst.GoTitle();
         GameOverManager.Inst.GoTitle();                             // runs once
         Assert.Contains("\"_Day\":3", File.ReadAllText(dir + "/SaveData/StatData.json"));
@@ -471,7 +474,7 @@ public class StoryTests
         Enter(6);
         string dir = System.Environment.GetEnvironmentVariable("GAME_DATA_PATH");
         GameManager.Inst.point = 30;
-        Engine.Run(0.1f);
+        Engine.Run(12f);
         GameOverManager.Inst.GoTitle();
         Assert.Equal("NoNextDay", Field<TMP_Text>(GameOverManager.Inst, "_Day5NectDayext").text);
         Assert.True(GameManager.endContent);
@@ -541,8 +544,10 @@ public class StoryTests
         Engine.Run(5f);
         TMP_Text err = Field<TMP_Text>(GameOverManager.Inst, "errUIText");
         Assert.Contains("/ACCESS_ATTEMPT_NAME:KIM", err.text);
-        Engine.Run(38f);
-        Assert.True(Play.Printed("MessageBox"));
+        Engine.Run(30.5f);
+        Assert.Equal("Fated or Absolute", GameManager.Inst.dayText2.text);
+        Assert.Equal(1, Engine.Lines.Count(l => l == "scene: MainGame"));
+        Engine.Run(2.5f);
         Assert.Equal(2, Engine.Lines.Count(l => l == "scene: MainGame"));
         Assert.True(GameManager.Inst.endContentUI.gameObject.activeSelf);
         Assert.Equal(6, MainManuManager.Inst.statData._Day);

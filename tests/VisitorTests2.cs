@@ -40,17 +40,20 @@ public class VisitorTests2
             if (p.door != door && !p.door.doorIsOpen && n-- > 0) Open(p.door);
     }
 
-    static DoorManager Other(DoorManager door) => LVManager.Inst.doorsPos[door.doorID == 0 ? 1 : 0].door;
-
     static void Hurt(string code)
     {
         Assert.Equal(2f, GameManager.Inst.HP);
         Assert.Equal(code, GameOverManager.deathMessage);
+        Assert.DoesNotContain(Engine.Lines, l => l.StartsWith("exception:"));
     }
 
     static bool Shown(string name) => System.Array.Exists(Object.FindObjectsOfType<SpriteRenderer>(), r => r.name == name);
 
-    static void Unhurt() => Assert.Equal(3f, GameManager.Inst.HP);
+    static void Unhurt()
+    {
+        Assert.Equal(3f, GameManager.Inst.HP);
+        Assert.DoesNotContain(Engine.Lines, l => l.StartsWith("exception:"));
+    }
 
     // The pointer at a screen offset from the centre in world units at the camera's size: x 4.5 turns
     // the view right (target x 3), 0 brings it back.
@@ -140,6 +143,7 @@ public class VisitorTests2
         Open(unit.door);
         Assert.True(CameraManager.Inst.noCam);
         Assert.True(dimension.repeatGageBar.gameObject.activeSelf);
+        Assert.True(dimension.clickB.gameObject.activeInHierarchy);
         Engine.Run(2f);
         Hurt("D7");
         Assert.False(unit.gameObject.activeSelf);
@@ -394,6 +398,9 @@ public class VisitorTests2
         Hurt("I7");
         Engine.Run(2f);
         Assert.Equal(1f, GameManager.Inst.HP);
+        Engine.Run(2f);
+        Assert.Equal(0f, GameManager.Inst.HP);
+        Assert.False(unit.gameObject.activeSelf);
 
         Play.Shift("I7_Underwater", 5);
         unit = Play.Visitor();
@@ -434,6 +441,11 @@ public class VisitorTests2
         int open = 0;
         foreach (DoorsPos p in LVManager.Inst.doorsPos) if (p.door.doorIsOpen) open++;
         Assert.Equal(3, open);
+        foreach (GameObject ego in unit.GetComponent<BossUnitCassian>().alterEgo)
+        {
+            Assert.True(ego.activeInHierarchy);
+            Assert.Contains(LVManager.Inst.doorsPos, p => p.door != unit.door && p.door.doorIsOpen && p.creationPos.position == ego.transform.position);
+        }
         Shut(unit.door);
         Assert.False(unit.gameObject.activeSelf);
         foreach (DoorsPos p in LVManager.Inst.doorsPos) Assert.False(p.door.doorIsOpen);
@@ -448,6 +460,29 @@ public class VisitorTests2
         Shut(alterEgo);
         Hurt("A1");
         Assert.True(GameManager.Inst.scanner.oxygen <= oxygen - oxygen / 2);
+        Assert.False(unit.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ProKnockerAndShadowManHurtWhenTheirCountRunsOut()
+    {
+        Play.Shift("I1_ProKnocker", 2);
+        UnitManager unit = Play.Visitor();
+        Knock(unit.door);
+        while (!unit.inDoor) Engine.Step();
+        Engine.Run(9.9f);
+        Unhurt();
+        Engine.Run(0.2f);
+        Hurt("I1");
+        Assert.False(unit.gameObject.activeSelf);
+        Assert.False(GameManager.Inst.noTimer);
+
+        Play.Shift("I2_ShadowMan", 2);
+        unit = Play.Visitor();
+        Engine.Run(9.9f);
+        Unhurt();
+        Engine.Run(0.2f);
+        Hurt("I2");
         Assert.False(unit.gameObject.activeSelf);
     }
 }
