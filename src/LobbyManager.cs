@@ -391,8 +391,9 @@ public class LobbyManager : MonoBehaviour
     }
     public void SetName()
     {
-        // Keeps letters, digits, the space and '-'.
-        _NameSetUI.text = System.Text.RegularExpressions.Regex.Replace(_NameSetUI.text, "[^ \\-0-9a-zA-Z]", "");
+        // The character class keeps letters, digits and the range from space to '0', which
+        // includes the space and punctuation such as '-', '.' and '/'.
+        _NameSetUI.text = System.Text.RegularExpressions.Regex.Replace(_NameSetUI.text, "[^ -9a-zA-Z]", "");
         // Empty, whitespace-only or NoPlus names are dropped and nothing is saved. Otherwise the
         // name is saved in uppercase with the current day and the other stats unchanged.
         if (!string.IsNullOrWhiteSpace(_NameSetUI.text) && !NoPlus(_NameSetUI.text))

@@ -304,6 +304,7 @@ public class ScannerTests
         for (float t = 0; t < 15f && GameManager.Inst.HP == 1f; t += 1f / 60) Engine.Step();
         Assert.Equal(2f, GameManager.Inst.HP);
         Assert.Equal(1, GameManager.Inst.refilID);
+        Assert.Equal("RefilHP", GameManager.Inst.refilText.key);
         Engine.Step();
         Assert.Equal(0, Scanner.addScanner);
         Assert.Equal(ScannerManager.Mode.normal, Scanner.cursorMode);
@@ -350,6 +351,9 @@ public class ScannerTests
     }
 
     // ---- J64: the second player's cursor ----
+    // Nothing in src switches it on again (not the security alarm either: neither names the other), and its
+    // Update re-aims it every frame between securityScan and normal, so even switched on by hand it only
+    // jitters near the middle and never reaches a door or the canister. It is left as the code has it.
 
     [Fact]
     public void TheSecondCursorSwitchesItselfOffAndNothingInAShiftSwitchesItOn()

@@ -50,10 +50,11 @@ public class StoryTests
     }
 
     // Plays until the line is typed out (the typewriter's event, and the typewriter done with the text as
-    // the radio left it), then clicks on.
+    // the radio left it); Next then clicks on.
     static void Typed()
     {
         var typewriter = ((LocalizedText)Wiring.Get(Radio, "_Text")).GetComponent<Febucci.UI.TextAnimatorPlayer>();
+        Engine.Run(0.05f);                                          // the tags stripped and the text taken up
         for (int i = 0; i < 600 && (!Radio.nextReady || typewriter.visibleCharacters < Regex.Replace(Line, "<[^<>]*>", "").Length); i++)
             Engine.Step();
     }
@@ -426,8 +427,8 @@ public class StoryTests
     [Fact]
     public void TheWinTallyAddsEachTermAndKeepsTheRecord()
     {
-        string dir = Play.NewSave(2);
         WinDayTwoHurt();
+        string dir = System.Environment.GetEnvironmentVariable("GAME_DATA_PATH");
         Assert.False(Field<GameObject>(GameOverManager.Inst, "nextDayBTN").activeSelf);
         Engine.Run(12f);
         string info = Field<TMP_Text>(GameOverManager.Inst, "_InfoText").text;
