@@ -86,8 +86,8 @@ public static class MainGameScene
         cursorLock.onValueChanged.AddListener(gamePlay.CursorLockBtn); // the toggle's On Value Changed
 
         GameObject feedbackGo = Ui("Feedback", options);
-        Set(feedbackGo.AddComponent<FeedbackManager>(), "_FeedbackUI", Add<TMP_InputField>("FeedbackInput", feedbackGo.transform));
-        var feedback = feedbackGo.GetComponent<FeedbackManager>();
+        var feedback = feedbackGo.AddComponent<FeedbackManager>();
+        Set(feedback, "_FeedbackUI", Add<TMP_InputField>("FeedbackInput", feedbackGo.transform));
         feedback.categoryBug = Add<Toggle>("CategoryBug", feedbackGo.transform);
         feedback.categoryFeedback = Add<Toggle>("CategoryFeedback", feedbackGo.transform);
         feedback.SendFeedbackUI = Ui("SendFeedbackUI", feedbackGo.transform, false);

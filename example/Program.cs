@@ -68,16 +68,10 @@ static class Program
                 Engine.Step();
                 break;
             case "click":
-                Engine.SetMouseButton(int.Parse(w[1]), true);
-                Engine.Step();
-                Engine.SetMouseButton(int.Parse(w[1]), false);
-                Engine.Step();
+                Press(w[1], Engine.Step);
                 break;
             case "hold":
-                Engine.SetMouseButton(int.Parse(w[1]), true);
-                Engine.Run(Num(w[2]));
-                Engine.SetMouseButton(int.Parse(w[1]), false);
-                Engine.Step();
+                Press(w[1], () => Engine.Run(Num(w[2])));
                 break;
             case "mouse":
                 Engine.MousePosition = Camera.main.WorldToScreenPoint(new Vector3(Num(w[1]), Num(w[2]), 0f));
@@ -85,12 +79,12 @@ static class Program
             case "drag":
                 // Button B pressed where the pointer is, the pointer moved to world point X, Y the next
                 // frame, then released.
-                Engine.SetMouseButton(int.Parse(w[1]), true);
-                Engine.Step();
-                Engine.MousePosition = Camera.main.WorldToScreenPoint(new Vector3(Num(w[2]), Num(w[3]), 0f));
-                Engine.Step();
-                Engine.SetMouseButton(int.Parse(w[1]), false);
-                Engine.Step();
+                Press(w[1], () =>
+                {
+                    Engine.Step();
+                    Engine.MousePosition = Camera.main.WorldToScreenPoint(new Vector3(Num(w[2]), Num(w[3]), 0f));
+                    Engine.Step();
+                });
                 break;
             case "call":
                 Call(w[1], w[2], w.Length > 3 ? string.Join(" ", w.Skip(3)) : null);
@@ -105,6 +99,16 @@ static class Program
                 Engine.Print("unknown command: " + w[0]);
                 break;
         }
+    }
+
+    // Mouse button B held while `held` plays frames, then released for one frame.
+    static void Press(string button, Action held)
+    {
+        int b = int.Parse(button);
+        Engine.SetMouseButton(b, true);
+        held();
+        Engine.SetMouseButton(b, false);
+        Engine.Step();
     }
 
     // Every live GameObject, depth first, with its path.

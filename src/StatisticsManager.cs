@@ -31,7 +31,6 @@ public class StatisticsManager : MonoBehaviour
     {
         if (!File.Exists(Application.persistentDataPath + "/SaveData/StatisticsData.json"))
         {
-            Directory.CreateDirectory(Application.persistentDataPath + "/SaveData");
             statData.Print(0, 0, 0, 0, 0, 0, 0, 0, statData);
             statData.Save(0, 0, 0, 0, 0, 0, 0, 0);
         }

@@ -11,7 +11,6 @@ public class ItemTests
 {
     static ItemManager Items => ItemManager.Inst;
     static GameManager Gm => GameManager.Inst;
-    static DoorManager Door(int i) => LVManager.Inst.doorsPos[i].door;
     static bool Shown(int slot) => Items.ItemsID[slot].itemBox.activeSelf;
 
     // A shift on `day` whose only visitor is `visitor` (the first comes 15 s in), the pointer on no door.
@@ -35,12 +34,11 @@ public class ItemTests
 
     static string Shows(LocalizedText t) => t.GetComponent<TMP_Text>().text;
 
-    // The player opens door i (hover, hold), and leaves the pointer on it.
+    // The player opens door i, and leaves the pointer on it.
     static void Open(int i)
     {
-        Play.Hover(Door(i));
-        Play.Hold(0, 0.7f);
-        Assert.True(Door(i).doorIsOpen);
+        Play.Open(Play.Door(i));
+        Assert.True(Play.Door(i).doorIsOpen);
     }
 
     // ---- J49: using an item ----
@@ -414,8 +412,7 @@ public class ItemTests
 
         ItemBoxManager trader = NewBox(trader: true);
         Assert.False(RouletteManager.Inst.trader.activeSelf);
-        Play.Hover(trader.door);
-        Play.Hold(0, 0.7f); // the trader, once on, shuts the door again
+        Play.Open(trader.door); // the trader, once on, shuts the door again
         Assert.True(RouletteManager.Inst.trader.activeSelf);
         Assert.False(trader.gameObject.activeSelf);
     }
@@ -508,9 +505,8 @@ public class ItemTests
 
     static void Open2Fails()
     {
-        Play.Hover(Door(2));
-        Play.Hold(0, 0.7f);
-        Assert.False(Door(2).doorIsOpen);
+        Play.Open(Play.Door(2));
+        Assert.False(Play.Door(2).doorIsOpen);
         Play.Hover(null);
     }
 

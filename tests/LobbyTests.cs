@@ -10,17 +10,8 @@ using Xunit;
 
 public class LobbyTests
 {
-    static DoorManager Door(int i) => LVManager.Inst.doorsPos[i].door;
-
-    // From the title into the lobby as the player does: hover door 0 and hold the left button.
-    static LobbyManager Lobby(int day, string name = "TESTER")
-    {
-        Play.NewSave(day, name);
-        Play.Start();
-        Play.Hover(Door(0));
-        Play.Hold(0, 0.7f);
-        return GameManager.Inst.lobbyUI.GetComponent<LobbyManager>();
-    }
+    // Play.Lobby with door 0 held 0.7 s.
+    static LobbyManager Lobby(int day, string name = "TESTER") => Play.Lobby(day, name, 0.7f);
 
     // The lobby's door clicked shut once its 1.5 s lock is over: the shift starts.
     static void Enter()
@@ -45,13 +36,13 @@ public class LobbyTests
         Assert.Equal("DoorKnock2", GameManager.Inst.startText2.key);
         Assert.False(GameManager.Inst.IconUIs.activeSelf);
         Assert.True(GameManager.Inst.newManual.activeSelf);
-        Assert.True(Door(0).doorNoOpen && Door(1).doorNoOpen && Door(2).doorNoOpen);
-        Assert.False(Door(3).doorNoOpen);
+        Assert.True(Play.Door(0).doorNoOpen && Play.Door(1).doorNoOpen && Play.Door(2).doorNoOpen);
+        Assert.False(Play.Door(3).doorNoOpen);
 
         Engine.Run(1.4f);
         Assert.InRange(CameraManager.Inst.cam.orthographicSize, 7.9f, 8.1f);
-        Assert.Equal(Door(0).transform.position.x, CameraManager.Inst.cam.transform.position.x, 1);
-        Assert.False(Door(0).doorNoOpen);
+        Assert.Equal(Play.Door(0).transform.position.x, CameraManager.Inst.cam.transform.position.x, 1);
+        Assert.False(Play.Door(0).doorNoOpen);
     }
 
     [Fact]
@@ -59,14 +50,13 @@ public class LobbyTests
     {
         Play.NewSave(2);
         Play.Start();
-        Play.Hover(Door(1));
-        Play.Hold(0, 0.3f);
-        Assert.False(Door(1).doorIsOpen);
+        Play.Open(Play.Door(1), 0.3f);
+        Assert.False(Play.Door(1).doorIsOpen);
 
         Time.timeScale = 0;
         Play.Hold(0, 1f);
         Time.timeScale = 1;
-        Assert.False(Door(1).doorIsOpen);
+        Assert.False(Play.Door(1).doorIsOpen);
         Assert.False(GameManager.Inst.lobbyUI.activeSelf);
         Assert.True(MainManuManager.Inst.title);
     }
@@ -108,7 +98,7 @@ public class LobbyTests
 
         Assert.True(MainManuManager.Inst.title);
         Assert.False(GameManager.startGame);
-        Assert.False(Door(0).doorIsOpen);
+        Assert.False(Play.Door(0).doorIsOpen);
         Assert.False(GameManager.Inst.lobbyUI.activeSelf);
         Assert.True(GameManager.Inst.IconUIs.activeSelf);
         Assert.Equal("StartDoor", GameManager.Inst.startText.key);
@@ -325,7 +315,7 @@ public class LobbyTests
     {
         Lobby(1);
         Play.Click(0);
-        Assert.True(Door(0).doorIsOpen);
+        Assert.True(Play.Door(0).doorIsOpen);
         Assert.False(GameManager.startGame);
 
         Enter();

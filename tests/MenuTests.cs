@@ -16,8 +16,7 @@ public class MenuTests
     // From the title into the lobby (title off), as the player opens a door.
     static void ToLobby()
     {
-        Play.Hover(LVManager.Inst.doorsPos[0].door);
-        Play.Hold(0, 1);
+        Play.Open(Play.Door(0), 1);
         Play.Hover(null);
     }
 
@@ -361,8 +360,7 @@ public class MenuTests
         ItemBoxManager box = Play.Find<ItemBoxManager>();
         box.trader = false;
         GameObject prompt = CursorManager.Inst.itemGetUI;
-        Play.Hover(box.door);
-        Play.Hold(0, 0.7f);
+        Play.Open(box.door);
         Assert.True(box.door.doorIsOpen);
         Engine.Step();
         Assert.True(prompt.activeSelf);

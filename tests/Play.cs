@@ -1,4 +1,5 @@
-// Test helpers: a fresh save folder and a MainGame scene built as the start builds it.
+// Test helpers: a fresh save folder, a MainGame scene built as the start builds it, the player's moves in it
+// and the checks the test classes share.
 using System;
 using System.IO;
 using System.Linq;
@@ -37,16 +38,25 @@ public static class Play
         Engine.Run(seconds);
     }
 
-    // A shift on `day` (days 2 to 5 have no radio dialogue) with one visitor, a prefab name such as
-    // "E2_Insider", as the only unit of the day (GAME_VISITOR), entered through door 0 as the player does.
-    public static void Shift(string visitor, int day = 2)
+    public static DoorManager Door(int i) => LVManager.Inst.doorsPos[i].door;
+
+    // From the title into the lobby as the player does, door 0 held `hold` seconds. `visitor`, a prefab name
+    // such as "E2_Insider", is the day's only unit (GAME_VISITOR) when given.
+    public static LobbyManager Lobby(int day = 2, string name = "TESTER", float hold = 1f, string visitor = null)
     {
-        NewSave(day);
+        NewSave(day, name);
         Environment.SetEnvironmentVariable("GAME_VISITOR", visitor);
         try { Start(); }
         finally { Environment.SetEnvironmentVariable("GAME_VISITOR", null); }
-        Hover(LVManager.Inst.doorsPos[0].door);
-        Hold(0, 1);
+        Open(Door(0), hold);
+        return GameManager.Inst.lobbyUI.GetComponent<LobbyManager>();
+    }
+
+    // A shift on `day` (days 2 to 5 have no radio dialogue): the lobby, then its door clicked shut once its
+    // 1.5 s lock is over. The pointer stays on door 0.
+    public static void Shift(string visitor = null, int day = 2, float hold = 1f, string name = "TESTER")
+    {
+        Lobby(day, name, hold, visitor);
         Engine.Run(1.6f);
         Click();
     }
@@ -72,6 +82,53 @@ public static class Play
     {
         foreach (DoorsPos p in LVManager.Inst.doorsPos) p.door.ReadyMain(p.door == door);
     }
+
+    // The player hovers the door and holds the left button (about 0.52 s opens a shut door).
+    public static void Open(DoorManager door, float seconds = 0.7f)
+    {
+        Hover(door);
+        Hold(0, seconds);
+    }
+
+    public static void Shut(DoorManager door)
+    {
+        Hover(door);
+        Click();
+    }
+
+    public static void Knock(DoorManager door)
+    {
+        Hover(door);
+        Click(1);
+    }
+
+    // The eye button held for a moment (its EventTrigger: pointer down, pointer up).
+    public static void Eye(float seconds = 0.1f)
+    {
+        EyeManager.Inst.Imagination(true);
+        Engine.Run(seconds);
+        EyeManager.Inst.Imagination(false);
+        Engine.Step();
+    }
+
+    // One HP lost (down to `hp`), the code as the death message, and no exception.
+    public static void Hurt(string code, float hp = 2f)
+    {
+        Assert.Equal(hp, GameManager.Inst.HP);
+        Assert.Equal(code, GameOverManager.deathMessage);
+        Assert.DoesNotContain(Engine.Lines, l => l.StartsWith("exception:"));
+    }
+
+    // No HP lost and no exception; the visitor, when given, gone.
+    public static void Unhurt(UnitManager gone = null)
+    {
+        if (gone != null) Assert.False(gone.gameObject.activeSelf);
+        Assert.Equal(3f, GameManager.Inst.HP);
+        Assert.DoesNotContain(Engine.Lines, l => l.StartsWith("exception:"));
+    }
+
+    // A field by name, public or private (as the builders set it).
+    public static T Field<T>(object o, string name) => (T)Wiring.Get(o, name);
 
     public static T Find<T>(int index = 0) where T : UnityEngine.Object => UnityEngine.Object.FindObjectsOfType<T>()[index];
 

@@ -2,7 +2,6 @@
 // commands, its patrol and what its scan does with what stands behind a door, its oxygen, its death and the
 // add-on 3 revival, the day-0 switch-off; the second cursor switching itself off.
 using System.Linq;
-using System.Reflection;
 using Stubs;
 using UnityEngine;
 using Xunit;
@@ -10,27 +9,17 @@ using Xunit;
 public class ScannerTests
 {
     static ScannerManager Scanner => GameManager.Inst.scanner;
-    static DoorManager Door(int i) => LVManager.Inst.doorsPos[i].door;
-
-    // The player's way in: hover door 0, hold it open into the lobby, click it shut to start the shift.
+    // Play.Shift with door 0 held 0.7 s, the pointer then off the doors.
     static void Shift(int day = 2)
     {
-        Play.NewSave(day);
-        Play.Start();
-        Door(0).ReadyMain(true);
-        Play.Hold(0, 0.7f);
-        Engine.Run(1.6f);
-        Play.Click(0);
-        Door(0).ReadyMain(false);
+        Play.Shift(day: day, hold: 0.7f);
+        Play.Hover(null);
     }
-
-    static T Field<T>(object o, string name) =>
-        (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
 
     // The scanner's line on screen ("" when none).
     static string Said()
     {
-        LocalizedText text = Field<LocalizedText>(Scanner, "_Text");
+        LocalizedText text = Play.Field<LocalizedText>(Scanner, "_Text");
         return text.gameObject.activeSelf ? text.key : "";
     }
 
@@ -46,7 +35,7 @@ public class ScannerTests
         for (float t = 0; t < seconds; t += 1f / 60)
         {
             Engine.Step();
-            if (Scanner.isIdle && Mathf.Abs(Scanner.transform.position.x - Door(i).transform.position.x) <= 1.05f) return;
+            if (Scanner.isIdle && Mathf.Abs(Scanner.transform.position.x - Play.Door(i).transform.position.x) <= 1.05f) return;
         }
         throw new System.Exception("the scanner did not reach door " + i);
     }
@@ -55,7 +44,7 @@ public class ScannerTests
     // pointer moves off (the scanner leaves a door the player points at closed).
     static void ScanOnCommand(int i)
     {
-        Play.Hover(Door(i));
+        Play.Hover(Play.Door(i));
         Scanner.Commander(0);
         Play.Hover(null);
         ArriveAt(i);
@@ -68,7 +57,7 @@ public class ScannerTests
     {
         Shift();
         Scanner.CommanderUI(true);
-        Assert.True(Field<GameObject>(Scanner, "commanderList").activeSelf);
+        Assert.True(Play.Field<GameObject>(Scanner, "commanderList").activeSelf);
 
         Scanner.Commander(1);
         Assert.All(LVManager.Inst.doorsPos, p => Assert.True(p.door.doorIsOpen));
@@ -76,7 +65,7 @@ public class ScannerTests
         Assert.All(LVManager.Inst.doorsPos, p => Assert.False(p.door.doorIsOpen));
 
         Scanner.CommanderUI(false);
-        Assert.False(Field<GameObject>(Scanner, "commanderList").activeSelf);
+        Assert.False(Play.Field<GameObject>(Scanner, "commanderList").activeSelf);
     }
 
     [Fact]
@@ -84,7 +73,7 @@ public class ScannerTests
     {
         Play.Shift("E5_DoorBreaker");
         UnitManager breaker = Play.Visitor();
-        Door(0).Door(true);
+        Play.Door(0).Door(true);
 
         Scanner.Commander(1);
 
@@ -102,8 +91,8 @@ public class ScannerTests
         Assert.Equal(ScannerManager.Mode.thisDoor, Scanner.cursorMode);
         Transform scan = Scanner.transform.Find("Scan");
         Assert.True(scan.gameObject.activeSelf);
-        Assert.Equal(Door(3).transform.position, scan.position);
-        Assert.True(Door(3).doorOnCursorAI);
+        Assert.Equal(Play.Door(3).transform.position, scan.position);
+        Assert.True(Play.Door(3).doorOnCursorAI);
     }
 
     [Fact]
@@ -186,7 +175,7 @@ public class ScannerTests
         {
             Engine.Step();
             if (Scanner.targetPos != last && Scanner.moveToTarget && Scanner.cursorMode == ScannerManager.Mode.normal)
-                visits.Add(Enumerable.Range(0, 5).First(i => Mathf.Abs(Scanner.targetPos.x - Door(i).transform.position.x) <= 1f));
+                visits.Add(Enumerable.Range(0, 5).First(i => Mathf.Abs(Scanner.targetPos.x - Play.Door(i).transform.position.x) <= 1f));
             last = Scanner.targetPos;
         }
         Assert.True(visits.Count >= 5, string.Join(",", visits));
@@ -221,18 +210,18 @@ public class ScannerTests
     {
         Shift();
         RouletteManager.Inst.createPoster(false, true);
-        int door = Enumerable.Range(0, 5).First(i => Door(i).itemInDoor.Count > 0);
+        int door = Enumerable.Range(0, 5).First(i => Play.Door(i).itemInDoor.Count > 0);
         int coins = GameManager.Inst.coin;
 
-        Play.Hover(Door(door));
+        Play.Hover(Play.Door(door));
         Scanner.Commander(0);
         for (float t = 0; t < 15f && GameManager.Inst.coin == coins; t += 1f / 60) Engine.Step();
 
         Assert.Equal(coins + 1, GameManager.Inst.coin);
-        Assert.Empty(Door(door).itemInDoor);
+        Assert.Empty(Play.Door(door).itemInDoor);
         Engine.Run(0.6f);
-        Assert.False(Door(door).doorIsOpen);
-        Assert.False(Door(door).doorOnCursorAI);
+        Assert.False(Play.Door(door).doorIsOpen);
+        Assert.False(Play.Door(door).doorOnCursorAI);
     }
 
     [Fact]
@@ -240,20 +229,20 @@ public class ScannerTests
     {
         Shift();
         RouletteManager.Inst.createPoster(false, false);
-        int door = Enumerable.Range(0, 5).First(i => Door(i).itemInDoor.Count > 0);
-        Play.Hover(Door(door));
+        int door = Enumerable.Range(0, 5).First(i => Play.Door(i).itemInDoor.Count > 0);
+        Play.Hover(Play.Door(door));
         Scanner.Commander(0);
         Play.Hover(null);
-        for (float t = 0; t < 15f && !Door(door).doorIsOpen; t += 1f / 60) Engine.Step();
-        Assert.True(Door(door).doorIsOpen);
+        for (float t = 0; t < 15f && !Play.Door(door).doorIsOpen; t += 1f / 60) Engine.Step();
+        Assert.True(Play.Door(door).doorIsOpen);
         Assert.StartsWith("sayThisDoorPoster-", Said());
         Assert.Equal(1, Pings(Cyan));
 
-        Door(door).Door(false);
+        Play.Door(door).Door(false);
         RouletteManager.Inst.createPoster(true, false);
-        door = Enumerable.Range(0, 5).First(i => Door(i).itemBoxInDoor.Count > 0);
+        door = Enumerable.Range(0, 5).First(i => Play.Door(i).itemBoxInDoor.Count > 0);
         ScanOnCommand(door);
-        Assert.True(Door(door).doorIsOpen);
+        Assert.True(Play.Door(door).doorIsOpen);
         Assert.StartsWith("sayThisDoorItemBox-", Said());
     }
 
@@ -285,7 +274,7 @@ public class ScannerTests
         Assert.StartsWith("sayNoOxygen-", Said());
         Assert.Equal(ScannerManager.Mode.moveDown, Scanner.cursorMode);
         Assert.InRange(Scanner.targetPos.y, -8f, -6f);
-        Play.Hover(Door(1));
+        Play.Hover(Play.Door(1));
         Scanner.Commander(0);
         Engine.Step();
         Assert.Equal(ScannerManager.Mode.moveDown, Scanner.cursorMode);
@@ -347,7 +336,7 @@ public class ScannerTests
         Play.Start();
         Assert.False(Scanner.gameObject.activeSelf);
         Assert.False(Scanner.commanderAllUI.activeSelf);
-        Assert.False(Field<GameObject>(Scanner, "oxygenUI").activeSelf);
+        Assert.False(Play.Field<GameObject>(Scanner, "oxygenUI").activeSelf);
     }
 
     // ---- J64: the second player's cursor ----

@@ -28,21 +28,17 @@ public class ServiceTests
     // From the title: the lobby through door 0, then what `lobby` does there, then the shift through the same door.
     static void EnterShift(Action lobby = null)
     {
-        DoorManager door = LVManager.Inst.doorsPos[0].door;
-        Play.Hover(door);
-        Play.Hold(0, 1);
+        Play.Open(Play.Door(0), 1);
         lobby?.Invoke();
         Engine.Run(1.6f);
-        Play.Hover(door);
-        Play.Click();
+        Play.Shut(Play.Door(0));
     }
 
     // Day 7: in the lobby a proposal (if any) and the endless deep task (boss -2), started with its button;
     // `during` plays in the shift; then the unending button lowers the goal to the score and the day is won.
     static void WinEndlessDay(int proposal = 0, Action during = null)
     {
-        Play.Hover(LVManager.Inst.doorsPos[0].door);
-        Play.Hold(0, 1);
+        Play.Open(Play.Door(0), 1);
         if (proposal != 0) UnityEngine.Object.FindObjectOfType<LobbyManager>().SetProposal(proposal);
         BossUnitManager boss = UnityEngine.Object.FindObjectOfType<BossUnitManager>();
         boss.SetBoss(-2);
@@ -68,8 +64,7 @@ public class ServiceTests
         string save = Play.NewSave(2);
         Play.Start();
         EnterShift();
-        Play.Hover(LVManager.Inst.doorsPos[1].door);
-        Play.Click(1);
+        Play.Knock(Play.Door(1));
         Engine.Run(1);
         Play.Key(KeyCode.R);
         Engine.Run(0.5f);
@@ -99,8 +94,7 @@ public class ServiceTests
         // After a retry, a counted action keeps the new best (the counters reload before they save).
         MainManuManager.Inst.GameRetry();
         Engine.Run(0.5f);
-        Play.Hover(LVManager.Inst.doorsPos[0].door);
-        Play.Hold(0, 1);
+        Play.Open(Play.Door(0), 1);
         Assert.Contains("\"highestScore\":" + total + ",\"deathsNumber\":0,\"doorOpenClosed\":2,", Stats(save));
     }
 

@@ -8,30 +8,19 @@ using Xunit;
 
 public class ShiftTests
 {
-    static DoorManager Door(int i) => LVManager.Inst.doorsPos[i].door;
-
-    // The player's way in: hover door 0, hold it open into the lobby, click it shut to start the shift.
+    // Play.Shift with door 0 held 0.7 s, the pointer then off the doors.
     static void Shift(int day)
     {
-        Play.NewSave(day);
-        Play.Start();
-        Door(0).ReadyMain(true);
-        Play.Hold(0, 0.7f);
-        Engine.Run(1.6f);
-        Play.Click(0);
-        Door(0).ReadyMain(false);
+        Play.Shift(day: day, hold: 0.7f);
+        Play.Hover(null);
     }
 
-    static void Open(int i)
-    {
-        Door(i).ReadyMain(true);
-        Play.Hold(0, 0.7f);
-    }
+    static void Open(int i) => Play.Open(Play.Door(i));
 
     static void Close(int i)
     {
         Play.Click(0);
-        Door(i).ReadyMain(false);
+        Play.Door(i).ReadyMain(false);
     }
 
     [Fact]
@@ -39,7 +28,7 @@ public class ShiftTests
     {
         Shift(2);
         Assert.True(GameManager.startGame);
-        DoorManager door = Door(1);
+        DoorManager door = Play.Door(1);
         int counted = StatisticsManager.Inst.statData.doorOpenClosed;
         door.ReadyMain(true);
         Play.Hold(0, 0.3f);
@@ -65,7 +54,7 @@ public class ShiftTests
     public void LockedDoorsAndPausedTimeKeepTheMouseOut()
     {
         Shift(2);
-        DoorManager door = Door(2);
+        DoorManager door = Play.Door(2);
         door.ReadyMain(true);
         door.doorNoOpen = true;
         Play.Hold(0, 1f);
@@ -97,7 +86,7 @@ public class ShiftTests
     public void ARightClickOnAClosedDoorKnocksForHalfASecond()
     {
         Shift(2);
-        DoorManager door = Door(2);
+        DoorManager door = Play.Door(2);
         door.ReadyMain(true);
         Engine.Lines.Clear();
         int knocks = StatisticsManager.Inst.statData.knockNumber;
@@ -151,7 +140,7 @@ public class ShiftTests
         Open(0);
         Engine.MousePosition = Camera.main.WorldToScreenPoint(new Vector3(4f, -2f, 0f));
         Engine.Run(1.6f);
-        Assert.Equal(Door(0).transform.position, light.position);
+        Assert.Equal(Play.Door(0).transform.position, light.position);
         Close(0);
 
         Engine.MousePosition = Camera.main.WorldToScreenPoint(new Vector3(4f, -2f, 0f));
@@ -658,32 +647,30 @@ public class ShiftTests
         Assert.False(EyeManager._Imagination);
     }
 
-    static Object Field(Object o, string name) => (Object)Wiring.Get(o, name);
-
     [Fact]
     public void TheGateNumberShowsAndTheAreasRollFromDay2ExceptDay6()
     {
         Play.NewSave(2);
         Play.Start();
         EnvironmentManager env = EnvironmentManager.Inst;
-        string gate = ((TMPro.TMP_Text)Field(env, "gateText")).text;
+        string gate = Play.Field<TMPro.TMP_Text>(env, "gateText").text;
         Assert.Matches(@"^gate \d{3}", gate);
-        TMPro.TMP_Text gateId = (TMPro.TMP_Text)Field(env, "gateIDText");
+        TMPro.TMP_Text gateId = Play.Field<TMPro.TMP_Text>(env, "gateIDText");
         Assert.Contains(gate.Substring(5, 3), gateId.text);
         Assert.False(gateId.gameObject.activeSelf);
-        Assert.Equal("toDay2", ((LocalizedText)Field(env, "dayIDText")).key);
+        Assert.Equal("toDay2", Play.Field<LocalizedText>(env, "dayIDText").key);
         string[] areas = { "iceArea", "rainArea", "CCTVArea", "anotherArea" };
         for (int i = 0; i < 60; i++) env.ShowEnvironment();
         Assert.True(gateId.gameObject.activeSelf);
-        Assert.All(areas, a => Assert.True(((GameObject)Field(env, a)).activeSelf, a));
+        Assert.All(areas, a => Assert.True(Play.Field<GameObject>(env, a).activeSelf, a));
         Assert.All((GameObject[])Wiring.Get(env, "iceDoor"), d => Assert.True(d.activeSelf));
 
         Play.NewSave(6);
         Play.Start();
         env = EnvironmentManager.Inst;
         for (int i = 0; i < 60; i++) env.ShowEnvironment();
-        Assert.False(((TMPro.TMP_Text)Field(env, "gateIDText")).gameObject.activeSelf);
-        Assert.All(areas, a => Assert.False(((GameObject)Field(env, a)).activeSelf, a));
+        Assert.False(Play.Field<TMPro.TMP_Text>(env, "gateIDText").gameObject.activeSelf);
+        Assert.All(areas, a => Assert.False(Play.Field<GameObject>(env, a).activeSelf, a));
         Assert.All((GameObject[])Wiring.Get(env, "ruinDoors"), d => Assert.False(d.activeSelf));
 
         Play.NewSave(0);

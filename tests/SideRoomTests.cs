@@ -13,14 +13,8 @@ public class SideRoomTests
     // A day-2 shift, the door visitors held back, the side room's and the artworks' lists holding one kind.
     static void Shift(string unit, string art = null)
     {
-        Play.NewSave(2);
-        Play.Start();
-        DoorManager door = LVManager.Inst.doorsPos[0].door;
-        door.ReadyMain(true);
-        Play.Hold(0, 0.7f);
-        Engine.Run(1.6f);
-        Play.Click(0);
-        door.ReadyMain(false);
+        Play.Shift(day: 2, hold: 0.7f);
+        Play.Hover(null);
         LVManager.Inst.creation = false;
         Only(EHWManager.Inst.units.abnormalData, unit);
         if (art != null) Only(ArtWorkManager.Inst.artWork.abnormalData, art);
@@ -52,11 +46,7 @@ public class SideRoomTests
     static ArtWorkUnitManager Art()
     {
         ArtWorkUnitManager art = null;
-        for (int f = 0; f < 480 && art == null; f++)
-        {
-            Engine.Step();
-            art = UnityEngine.Object.FindObjectOfType<ArtWorkUnitManager>();
-        }
+        RunWhile(() => (art = UnityEngine.Object.FindObjectOfType<ArtWorkUnitManager>()) == null);
         Engine.Step();
         art.OnCursor(true);
         return art;

@@ -14,11 +14,10 @@ public class StartTests
         Play.Start();
         Assert.False(GameManager.Inst.lobbyUI.activeSelf);
 
-        LVManager.Inst.doorsPos[0].door.ReadyMain(true);
-        Play.Hold(0, 1);
+        Play.Open(Play.Door(0), 1);
 
         Assert.True(GameManager.Inst.lobbyUI.activeSelf);
-        Assert.True(LVManager.Inst.doorsPos[0].door.doorIsOpen);
+        Assert.True(Play.Door(0).doorIsOpen);
         Assert.True(Play.Printed("sound: open"));
     }
 

@@ -15,35 +15,23 @@ public class StoryTests
     static string Line => ((LocalizedText)Wiring.Get(Radio, "_Text")).text.text;
     static GameObject NamePlate => ((LocalizedText)Wiring.Get(Radio, "_NameText")).gameObject;
     static string Name => NamePlate.GetComponent<TMP_Text>().text;
-    static T Field<T>(object o, string name) => (T)Wiring.Get(o, name);
-    static DoorManager Door(int i) => LVManager.Inst.doorsPos[i].door;
     static string Story(string key) => LocalizationDrop.Inst.Story.GetLocalizedValue(key);
 
     // The line as the radio shows it: tags gone, the saved name in.
     static string Shown(string key, string name = "TESTER") =>
         Regex.Replace(Story(key), "<(chat|expr|effct).*?>", "").Replace("<name>", name);
 
-    // Title -> lobby (hold the hovered door) -> shift (click the open door once its 1.5 s lock is over).
-    static void Lobby(int day, string name = "TESTER")
-    {
-        Play.NewSave(day, name);
-        Play.Start();
-        Play.Hover(Door(0));
-        Play.Hold(0, 1);
-        Engine.Run(1.6f);
-    }
-
     static void Enter(int day, string name = "TESTER")
     {
-        Lobby(day, name);
-        Play.Click();
+        Play.Shift(day: day, name: name);
         Play.Hover(null);                                           // the pointer off the doors: clicks go to the radio
     }
 
     // The boss (or deep task) picked in the lobby and its start button.
     static void EnterBoss(int id)
     {
-        Lobby(7);
+        Play.Lobby(7);
+        Engine.Run(1.6f);
         GameManager.Inst.bossUnit.SetBoss(id);
         GameManager.Inst.bossUnit.StartBossSet();
         Engine.Run(0.1f);
@@ -75,14 +63,14 @@ public class StoryTests
     {
         Enter(1, "KIM");
         Engine.Run(0.05f);
-        FadeActivate fade = Field<FadeActivate>(Radio, "fade");
+        FadeActivate fade = Play.Field<FadeActivate>(Radio, "fade");
         Assert.True(fade.fadeIn.activeSelf);                       // <effct1>
         Assert.False(NamePlate.activeSelf);                         // <chat0>: no name plate
         Assert.Equal(Shown("S1-1", "KIM"), Line);
 
         Next();
         Engine.Run(0.05f);
-        Characters morgana = Field<Characters[]>(Radio, "characters")[1];
+        Characters morgana = Play.Field<Characters[]>(Radio, "characters")[1];
         Assert.Equal(Shown("S1-2", "KIM"), Line);                   // <chat1><expr1>, <name> -> KIM
         Assert.Contains("KIM", Line);
         Assert.Equal(Story("char-1"), Name);
@@ -130,12 +118,12 @@ public class StoryTests
         Next(9);                                                    // S1-10 <effct2>
         Engine.Run(0.05f);
         Assert.Equal(Shown("S1-10"), Line);
-        Assert.True(Field<FadeActivate>(Radio, "fade").fadeOut.activeSelf);
+        Assert.True(Play.Field<FadeActivate>(Radio, "fade").fadeOut.activeSelf);
 
         Next();                                                     // S1-11 <chat3><effct0>
         Engine.Run(0.05f);
-        Characters overseer = Field<Characters[]>(Radio, "characters")[3];
-        Assert.False(Field<FadeActivate>(Radio, "fade").fadeOut.activeSelf);
+        Characters overseer = Play.Field<Characters[]>(Radio, "characters")[3];
+        Assert.False(Play.Field<FadeActivate>(Radio, "fade").fadeOut.activeSelf);
         Assert.Equal(Story("char--1"), Name);
         Assert.Equal(new Color(0, 0, 0), overseer.character.color);
         Assert.True(overseer.character.gameObject.activeInHierarchy);
@@ -149,12 +137,12 @@ public class StoryTests
         Enter(1);
         Next(11);                                                   // S1-12 <effct6>
         Typed();
-        GameObject buttons = Field<GameObject>(Radio, "_ChoiceBTN");
+        GameObject buttons = Play.Field<GameObject>(Radio, "_ChoiceBTN");
         Assert.True(buttons.activeSelf);
-        Assert.True(Field<GameObject>(Radio, "_ChoiceBTN3").activeSelf);
+        Assert.True(Play.Field<GameObject>(Radio, "_ChoiceBTN3").activeSelf);
         Engine.Step();
-        Assert.Equal(Story("S1-Choice1-1"), Field<LocalizedText>(Radio, "_ChoiceBTNText").text.text);
-        Assert.Equal(Story("S1-Choice3-3"), Field<LocalizedText>(Radio, "_ChoiceBTNText3").text.text);
+        Assert.Equal(Story("S1-Choice1-1"), Play.Field<LocalizedText>(Radio, "_ChoiceBTNText").text.text);
+        Assert.Equal(Story("S1-Choice3-3"), Play.Field<LocalizedText>(Radio, "_ChoiceBTNText3").text.text);
         Play.Click();
         Assert.Equal(13, Radio.count);                              // a click does not go on
 
@@ -167,7 +155,7 @@ public class StoryTests
 
         Next();                                                     // S1-14 <effct4>
         Engine.Run(0.05f);
-        Assert.True(Field<GameObject>(Radio, "pastScene").activeSelf);
+        Assert.True(Play.Field<GameObject>(Radio, "pastScene").activeSelf);
     }
 
     [Fact]
@@ -180,7 +168,7 @@ public class StoryTests
         Assert.Equal(Radio.countMax, Radio.count);
         Assert.True(GameManager.startGame);
         Assert.False(Radio.dialogBox.gameObject.activeSelf);
-        Assert.False(Field<GameObject>(Radio, "_ChoiceBTN3").activeSelf);
+        Assert.False(Play.Field<GameObject>(Radio, "_ChoiceBTN3").activeSelf);
     }
 
     // ---- J67 end of the dialogue ----
@@ -194,7 +182,7 @@ public class StoryTests
         Radio.Choice(0);
         Next(2);                                                    // S1-15, the last line shown
         Assert.False(GameManager.startGame);
-        Assert.True(Door(2).noDoor);
+        Assert.True(Play.Door(2).noDoor);
 
         Next();
         Assert.True(GameManager.startGame);
@@ -203,7 +191,7 @@ public class StoryTests
         Assert.False(Radio.dialogBox.gameObject.activeSelf);
         Assert.False(CameraManager.Inst.noCam);
         Assert.True(GameManager.Inst.scanner.guideT.activeSelf);
-        Assert.StartsWith("sayStartUp-", Field<LocalizedText>(GameManager.Inst.scanner, "_Text").key);
+        Assert.StartsWith("sayStartUp-", Play.Field<LocalizedText>(GameManager.Inst.scanner, "_Text").key);
     }
 
     [Fact]
@@ -257,18 +245,18 @@ public class StoryTests
         Next(5);                                                    // S0-6
         Engine.Run(0.1f);
         Assert.False(Radio.story);
-        Assert.True(Door(0).doorIsOpen);
-        PosterManager poster = Assert.Single(Door(0).itemInDoor);
+        Assert.True(Play.Door(0).doorIsOpen);
+        PosterManager poster = Assert.Single(Play.Door(0).itemInDoor);
         Play.Click();
         Assert.Equal(7, Radio.count);                               // held at line 6
 
-        Play.Hover(Door(0));
+        Play.Hover(Play.Door(0));
         Play.Click(1);                                              // the poster taken
         Assert.Equal(1, GameManager.Inst.point);
         Assert.False(poster.gameObject.activeSelf);
         Assert.True(Radio.story);
-        Assert.False(Door(0).doorIsOpen);
-        Assert.True(Door(0).noDoor && Door(0).doorNoOpen);
+        Assert.False(Play.Door(0).doorIsOpen);
+        Assert.True(Play.Door(0).noDoor && Play.Door(0).doorNoOpen);
         Engine.Run(0.05f);
         Assert.Equal(Shown("S0-7"), Line);
     }
@@ -312,20 +300,20 @@ public class StoryTests
     {
         Enter(6);
         Assert.False(GameManager.Inst.InGameUI.activeSelf);
-        Assert.Equal("0 / ??", Field<TMP_Text>(GameManager.Inst, "pointText").text);
-        Assert.True(Field<GameObject>(Radio, "showEnding2").activeSelf);
+        Assert.Equal("0 / ??", Play.Field<TMP_Text>(GameManager.Inst, "pointText").text);
+        Assert.True(Play.Field<GameObject>(Radio, "showEnding2").activeSelf);
         Next(18);                                                   // S6-end1-19
         Assert.False(GameManager.Inst.scanner.gameObject.activeSelf);
         Assert.False(GameManager.startGame);
         Next();                                                     // S6-end1-20: play starts
         Assert.True(GameManager.startGame);
-        Assert.True(Door(0).doorIsOpen);
+        Assert.True(Play.Door(0).doorIsOpen);
         Assert.All(LVManager.Inst.doorsPos, p => Assert.False(p.door.noDoor));
 
         Next(7);                                                    // S6-end1-27 <effct5>
         Typed();
         Engine.Step();
-        Assert.Equal(Story("S6-end1-Choice1-1"), Field<LocalizedText>(Radio, "_ChoiceBTNText").text.text);
+        Assert.Equal(Story("S6-end1-Choice1-1"), Play.Field<LocalizedText>(Radio, "_ChoiceBTNText").text.text);
         Radio.Choice(0);
         int dmg = GameManager.dmg;
         Next(5);                                                    // S6-end1-33 <effct3>
@@ -340,7 +328,7 @@ public class StoryTests
         Engine.Step();
         Assert.False(Radio.dialogBox.gameObject.activeSelf);        // Day5Scene has begun
         Engine.Run(2f);
-        Assert.True(Field<GameObject>(GameOverManager.Inst, "errUI").activeSelf);
+        Assert.True(Play.Field<GameObject>(GameOverManager.Inst, "errUI").activeSelf);
     }
 
     [Fact]
@@ -353,13 +341,13 @@ public class StoryTests
         Assert.True(Radio.ending);
         Assert.Equal(19, Radio.countMax);
         Assert.False(LVManager.Inst.creation || RouletteManager.Inst.creation);
-        Assert.True(Door(1).doorNoOpen && Door(2).doorNoOpen);
+        Assert.True(Play.Door(1).doorNoOpen && Play.Door(2).doorNoOpen);
         Engine.Run(0.05f);
         Assert.Equal(Shown("S9-1"), Line);
 
         Play.Click(1);
         Assert.Equal(30, GameManager.Inst.point);
-        Assert.False(Field<GameObject>(GameManager.Inst, "eyeBTN").activeSelf);
+        Assert.False(Play.Field<GameObject>(GameManager.Inst, "eyeBTN").activeSelf);
         Engine.Run(0.05f);
         Assert.Equal(Shown("S9-6"), Line);
         Engine.Run(0.5f);
@@ -383,7 +371,7 @@ public class StoryTests
         GameManager.Inst.THE_UNENDING();
         Engine.Run(12f);
         Assert.True(GameOverManager.Inst.gameWin);
-        Assert.Contains("Deep Task::ENDLESS", Field<TMP_Text>(GameOverManager.Inst, "_InfoText").text);
+        Assert.Contains("Deep Task::ENDLESS", Play.Field<TMP_Text>(GameOverManager.Inst, "_InfoText").text);
         Assert.Equal(5 + 12 + 100, GameOverManager.Inst.Pojet);
     }
 
@@ -394,7 +382,7 @@ public class StoryTests
         Assert.Equal(30, GameManager.Inst.pointMax);
         GameManager.Inst.point = 30;
         Engine.Run(12f);
-        Assert.Contains("Deep Task::BLIND", Field<TMP_Text>(GameOverManager.Inst, "_InfoText").text);
+        Assert.Contains("Deep Task::BLIND", Play.Field<TMP_Text>(GameOverManager.Inst, "_InfoText").text);
         Assert.Equal(5 + 30 + 100, GameOverManager.Inst.Pojet);
     }
 
@@ -409,7 +397,7 @@ public class StoryTests
         GameManager.Inst.point = GameManager.Inst.pointMax;
         Engine.Run(0.04f);                                          // a fixed step
         Assert.True(GameOverManager.Inst.gameWin);
-        Assert.True(Field<GameObject>(GameOverManager.Inst, "gameWinUI").activeSelf);
+        Assert.True(Play.Field<GameObject>(GameOverManager.Inst, "gameWinUI").activeSelf);
         Engine.Step();
         Assert.Equal(0f, Time.timeScale);
     }
@@ -429,15 +417,15 @@ public class StoryTests
     {
         WinDayTwoHurt();
         string dir = System.Environment.GetEnvironmentVariable("GAME_DATA_PATH");
-        Assert.False(Field<GameObject>(GameOverManager.Inst, "nextDayBTN").activeSelf);
+        Assert.False(Play.Field<GameObject>(GameOverManager.Inst, "nextDayBTN").activeSelf);
         Engine.Run(12f);
-        string info = Field<TMP_Text>(GameOverManager.Inst, "_InfoText").text;
+        string info = Play.Field<TMP_Text>(GameOverManager.Inst, "_InfoText").text;
         Assert.Contains("Stable", info);
         Assert.Contains("Posters Recovered: 15", info);
         Assert.Contains("Damage: 1", info);
         Assert.Equal(3 + 15 - 3, GameOverManager.Inst.Pojet);
-        Assert.EndsWith("15", Field<TMP_Text>(GameOverManager.Inst, "_TotalText").text);
-        Assert.True(Field<GameObject>(GameOverManager.Inst, "nextDayBTN").activeSelf);
+        Assert.EndsWith("15", Play.Field<TMP_Text>(GameOverManager.Inst, "_TotalText").text);
+        Assert.True(Play.Field<GameObject>(GameOverManager.Inst, "nextDayBTN").activeSelf);
         Assert.Contains("\"highestScore\":15", File.ReadAllText(dir + "/SaveData/StatisticsData.json"));
         Assert.True(Play.Printed("steam: leaderboard HighScore 15"));
     }
@@ -450,8 +438,8 @@ public class StoryTests
         Assert.Equal(3 + 15, GameOverManager.Inst.Pojet);
         Play.Key(KeyCode.Space);
         Assert.Equal(3 + 15 - 3, GameOverManager.Inst.Pojet);
-        Assert.EndsWith("15", Field<TMP_Text>(GameOverManager.Inst, "_TotalText").text);
-        Assert.True(Field<GameObject>(GameOverManager.Inst, "nextDayBTN").activeSelf);
+        Assert.EndsWith("15", Play.Field<TMP_Text>(GameOverManager.Inst, "_TotalText").text);
+        Assert.True(Play.Field<GameObject>(GameOverManager.Inst, "nextDayBTN").activeSelf);
     }
 
     [Fact]
@@ -477,7 +465,7 @@ public class StoryTests
         GameManager.Inst.point = 30;
         Engine.Run(12f);
         GameOverManager.Inst.GoTitle();
-        Assert.Equal("NoNextDay", Field<TMP_Text>(GameOverManager.Inst, "_Day5NectDayext").text);
+        Assert.Equal("NoNextDay", Play.Field<TMP_Text>(GameOverManager.Inst, "_Day5NectDayext").text);
         Assert.True(GameManager.endContent);
         Engine.Run(2.1f);
         Assert.Contains("\"_Day\":6", File.ReadAllText(dir + "/SaveData/StatData.json"));
@@ -496,8 +484,8 @@ public class StoryTests
         Engine.Step();
         Assert.True(GameOverManager.Inst.gameOverUI.activeSelf);
         Assert.Equal("D2", GameOverManager.Inst._DeathMessageText.text);
-        Assert.Contains("DEAD", Field<TMP_Text>(GameOverManager.Inst, "_DeathInforText").text);
-        LocalizedText tip = Field<LocalizedText>(GameOverManager.Inst, "_TIPText");
+        Assert.Contains("DEAD", Play.Field<TMP_Text>(GameOverManager.Inst, "_DeathInforText").text);
+        LocalizedText tip = Play.Field<LocalizedText>(GameOverManager.Inst, "_TIPText");
         Assert.Matches("^TIP_[0-6]$", tip.key);
         Engine.Step();
         Assert.Equal(LocalizationDrop.Inst.UiText.GetLocalizedValue(tip.key), tip.text.text);
@@ -520,7 +508,7 @@ public class StoryTests
         GameManager.Inst.HP = 1;
         GameManager.Inst.DamageType(2);
         Engine.Run(0.1f);
-        LocalizedText death = Field<LocalizedText>(GameOverManager.Inst, "deathTextText");
+        LocalizedText death = Play.Field<LocalizedText>(GameOverManager.Inst, "deathTextText");
         Assert.Equal(LocalizationDrop.Inst.UiText.GetLocalizedValue("NoOxygenATK"), death.text.text);
         Assert.Equal(0f, GameOverManager.Inst._DeathMessageText.color.a);
 
@@ -529,10 +517,10 @@ public class StoryTests
         GameManager.Inst.HP = 1;
         GameManager.Inst.DamageType(0);
         Engine.Run(0.1f);
-        Assert.Equal("[ ENDLESS DAY ]", Field<TMP_Text>(GameOverManager.Inst, "gameOverTitleText").text);
-        Assert.Contains("REMOVED", Field<TMP_Text>(GameOverManager.Inst, "_DeathInforText").text);
+        Assert.Equal("[ ENDLESS DAY ]", Play.Field<TMP_Text>(GameOverManager.Inst, "gameOverTitleText").text);
+        Assert.Contains("REMOVED", Play.Field<TMP_Text>(GameOverManager.Inst, "_DeathInforText").text);
         Assert.Equal(LocalizationDrop.Inst.UiText.GetLocalizedValue("TIP_NoDay?"),
-            Field<LocalizedText>(GameOverManager.Inst, "_TIPText").text.text);
+            Play.Field<LocalizedText>(GameOverManager.Inst, "_TIPText").text.text);
     }
 
     [Fact]
@@ -543,7 +531,7 @@ public class StoryTests
         Radio.ending = true;                                        // what an <effct8> line sets
         Radio.EndText();
         Engine.Run(5f);
-        TMP_Text err = Field<TMP_Text>(GameOverManager.Inst, "errUIText");
+        TMP_Text err = Play.Field<TMP_Text>(GameOverManager.Inst, "errUIText");
         Assert.Contains("/ACCESS_ATTEMPT_NAME:KIM", err.text);
         Engine.Run(30.5f);
         Assert.Equal("Fated or Absolute", GameManager.Inst.dayText2.text);
@@ -564,7 +552,7 @@ public class StoryTests
         Assert.Equal(42, Radio.countMax);
         Assert.True(Radio.story);
         Assert.False(GameManager.startGame);
-        Assert.True(Field<GameObject>(GameManager.Inst.bossUnit, "reminiscence").activeSelf);
+        Assert.True(Play.Field<GameObject>(GameManager.Inst.bossUnit, "reminiscence").activeSelf);
         Assert.Equal(50, GameManager.Inst.oxygen);
         Assert.Equal(50, GameManager.Inst.scanner.oxygen);
         LocalizedText[] manual = GameManager.manual._ManualLogTexts;
@@ -584,14 +572,14 @@ public class StoryTests
     {
         EnterBoss(1);
         Play.Key(KeyCode.LeftShift);
-        Door(1).Door(true);
+        Play.Door(1).Door(true);
         GameManager.Inst.point = 12;
         Engine.Step();
         BossUnitManager boss = GameManager.Inst.bossUnit;
         Assert.Equal(2, boss.page);
         Assert.Equal(10, GameManager.Inst.point);
         Assert.False(GameManager.startGame);
-        Assert.False(Door(1).doorIsOpen);
+        Assert.False(Play.Door(1).doorIsOpen);
         Assert.All(LVManager.Inst.doorsPos, p => Assert.True(p.door.noDoor && p.door.doorNoOpen && !p.door.doorOpenReady));
         Assert.Equal(8, Radio.day);
         Assert.Equal(47, Radio.countMax);
@@ -622,18 +610,18 @@ public class StoryTests
 
         Play.Key(KeyCode.LeftShift);                                // the dialogue's end starts the cutscene
         Assert.True(boss.cutScence);
-        Assert.True(Field<GameObject>(boss, "anotherCassian").activeSelf);
+        Assert.True(Play.Field<GameObject>(boss, "anotherCassian").activeSelf);
         Assert.All(MainManuManager.Inst.uiList, c => Assert.False(c.enabled));
         Assert.False(GameManager.startGame);
         Engine.Run(9f);                                             // 11 s at time scale 1.25
         Assert.True(GameManager.startGame);
-        Assert.False(Field<GameObject>(boss, "anotherCassian").activeSelf);
-        Assert.True(Field<GameObject>(boss, "bossDayUI").activeSelf);
-        Assert.Same(Field<AbnormalData>(boss, "anotherCassianUnits"), LVManager.Inst.units);
+        Assert.False(Play.Field<GameObject>(boss, "anotherCassian").activeSelf);
+        Assert.True(Play.Field<GameObject>(boss, "bossDayUI").activeSelf);
+        Assert.Same(Play.Field<AbnormalData>(boss, "anotherCassianUnits"), LVManager.Inst.units);
         Assert.All(MainManuManager.Inst.uiList, c => Assert.True(c.enabled));
-        Assert.True(Door(0).noDoor);
+        Assert.True(Play.Door(0).noDoor);
         Engine.Run(2.5f);                                           // 3 s more
-        Assert.False(Door(0).noDoor);
+        Assert.False(Play.Door(0).noDoor);
         Assert.True(LVManager.Inst.creation);
     }
 
@@ -663,7 +651,7 @@ public class StoryTests
         GameManager.Inst.bossUnit.page = 4;
         GameManager.Inst.point = 30;
         Engine.Run(12f);
-        Assert.Contains("Fated or Absolute", Field<TMP_Text>(GameOverManager.Inst, "_InfoText").text);
+        Assert.Contains("Fated or Absolute", Play.Field<TMP_Text>(GameOverManager.Inst, "_InfoText").text);
         Assert.Equal((5 + 30) * 2, GameOverManager.Inst.Pojet);
 
         GameOverManager.Inst.GoTitle();

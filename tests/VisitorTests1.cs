@@ -9,41 +9,14 @@ using Xunit;
 
 public class VisitorTests1
 {
-    // Holds LMB on the door just long enough to open it (about 0.52 s).
-    static void Open(DoorManager door)
-    {
-        Play.Hover(door);
-        Play.Hold(0, 0.55f);
-    }
-
-    static void Shut(DoorManager door)
-    {
-        Play.Hover(door);
-        Play.Click();
-    }
-
-    static void Knock(DoorManager door)
-    {
-        Play.Hover(door);
-        Play.Click(1);
-    }
-
-    // The eye button pressed and released (its EventTrigger).
-    static void Eye()
-    {
-        EyeManager.Inst.Imagination(true);
-        Engine.Run(0.1f);
-        EyeManager.Inst.Imagination(false);
-        Engine.Step();
-    }
+    // Play.Open with a hold just long enough to open the door (about 0.52 s).
+    static void Open(DoorManager door) => Play.Open(door, 0.55f);
 
     static void Until(System.Func<bool> done, float seconds)
     {
         for (float t = 0; t < seconds && !done(); t += 1f / 60) Engine.Step();
         Assert.True(done());
     }
-
-    static DoorManager Door(int i) => LVManager.Inst.doorsPos[i].door;
 
     // Plays until the visitor's blow lands (at most `seconds`).
     static void Hit(float seconds) => Until(() => GameManager.Inst.HP < 3f, seconds);
@@ -57,11 +30,10 @@ public class VisitorTests1
         return Play.Visitor(seconds);
     }
 
-    // One HP less (to `hp`), the code as the death message, highlighted in the manual and shown in a log box.
+    // Play.Hurt, and the code highlighted in the manual and shown in a log box.
     static void Hurt(string code, float hp = 2f)
     {
-        Assert.Equal(hp, GameManager.Inst.HP);
-        Assert.Equal(code, GameOverManager.deathMessage);
+        Play.Hurt(code, hp);
         Assert.Equal(code, GameManager.manual.manualHilight.parent.name);
         Engine.Step();
         Assert.Contains(GameManager.Inst.logBoxtr.GetComponentsInChildren<TMP_Text>(true), t => t.text.StartsWith(code + ":"));
@@ -72,26 +44,19 @@ public class VisitorTests1
     static DoorManager KnockedAt(UnitManager unit) =>
         LVManager.Inst.doorsPos.First(p => Vector3.Distance(p.creationPos.position, unit.transform.position) < 0.01f).door;
 
-    static void Unhurt(UnitManager unit)
-    {
-        Assert.False(unit.gameObject.activeSelf);
-        Assert.Equal(3f, GameManager.Inst.HP);
-        Assert.DoesNotContain(Engine.Lines, l => l.StartsWith("exception:"));
-    }
-
     [Fact]
     public void OutsiderLeavesAfterAnsweringAndHurtsWhenItsDoorOpensAfterTheAnswer()
     {
         Play.Shift("E1_Outsider");
         UnitManager unit = Play.Visitor();
-        Knock(unit.door);
+        Play.Knock(unit.door);
         Engine.Run(0.6f);
         Assert.True(unit.inDoor);
         Engine.Run(8.2f);
-        Unhurt(unit);
+        Play.Unhurt(unit);
 
         unit = Next(unit);
-        Knock(unit.door);
+        Play.Knock(unit.door);
         Engine.Run(0.6f);
         Open(unit.door);
         Hurt("E1");
@@ -105,8 +70,8 @@ public class VisitorTests1
         Play.Shift("D1_OpenMan");
         UnitManager unit = Play.Visitor();
         Engine.Step();
-        Unhurt(unit);
-        Assert.True(Door(0).doorIsOpen);
+        Play.Unhurt(unit);
+        Assert.True(Play.Door(0).doorIsOpen);
         Assert.True(GameManager.Inst.openLight.activeSelf);
         Assert.Equal("D1", GameManager.manual.manualHilight.parent.name);
         Assert.True(LVManager.Inst.creation);
@@ -118,8 +83,8 @@ public class VisitorTests1
         Play.Shift("FakeItemBox");
         UnitManager unit = Play.Visitor();
         Open(unit.door);
-        Shut(unit.door);
-        Unhurt(unit);
+        Play.Shut(unit.door);
+        Play.Unhurt(unit);
         Assert.False(ItemManager.Inst.ItemsID[0].itemBox.activeSelf);
 
         // Each fake item used costs one of three at random: an HP (I2), the visitor timer, or a point.
@@ -141,7 +106,7 @@ public class VisitorTests1
                 bool hurt = GameManager.Inst.HP == hp - 1, late = timer > 0f && LVManager.Inst.creationTimer == 0f, lost = GameManager.Inst.point == point - 1;
                 Assert.Equal(1, (hurt ? 1 : 0) + (late ? 1 : 0) + (lost ? 1 : 0));
             }
-            Shut(unit.door);
+            Play.Shut(unit.door);
         }
         Hurt("I2");
     }
@@ -153,8 +118,8 @@ public class VisitorTests1
         UnitManager unit = Play.Visitor();
         Until(() => unit.door.doorIsOpen, 4f);
         Engine.Run(0.3f);
-        Shut(unit.door);
-        Unhurt(unit);
+        Play.Shut(unit.door);
+        Play.Unhurt(unit);
 
         unit = Next(unit);
         Until(() => unit.door.doorIsOpen, 4f);
@@ -174,8 +139,8 @@ public class VisitorTests1
         UnitManager unit = Play.Visitor();
         Open(unit.door);
         Assert.True(unit.inDoor);
-        Shut(unit.door);
-        Unhurt(unit);
+        Play.Shut(unit.door);
+        Play.Unhurt(unit);
 
         unit = Next(unit);
         Open(unit.door);
@@ -201,7 +166,7 @@ public class VisitorTests1
         Until(() => !unit.door.doorIsOpen, 4f);
         Assert.True(unit.gameObject.activeSelf);
         Until(() => !unit.gameObject.activeSelf, 2f);
-        Unhurt(unit);
+        Play.Unhurt(unit);
     }
 
     [Fact]
@@ -216,7 +181,7 @@ public class VisitorTests1
         Assert.False(RouletteManager.Inst.creation);
         Open(door);
         Engine.Run(1.8f);
-        Unhurt(unit);
+        Play.Unhurt(unit);
         Assert.True(RouletteManager.Inst.creation);
 
         unit = Next(unit);
@@ -241,8 +206,8 @@ public class VisitorTests1
         var runner = unit.GetComponent<OutsideRunner>().runner;
         Until(() => runner.activeSelf, 7f);
         Assert.False(unit.door.doorNoOpen);
-        Shut(unit.door);
-        Unhurt(unit);
+        Play.Shut(unit.door);
+        Play.Unhurt(unit);
 
         unit = Next(unit);
         Hit(10.5f);
@@ -260,8 +225,8 @@ public class VisitorTests1
         EyeManager.Inst.Imagination(false);
         Assert.True(unit.door.doorIsOpen);
         Engine.Run(0.5f);
-        Shut(unit.door);
-        Unhurt(unit);
+        Play.Shut(unit.door);
+        Play.Unhurt(unit);
 
         unit = Next(unit);
         Open(unit.door);
@@ -279,18 +244,18 @@ public class VisitorTests1
         Play.Shift("E8_Downer", 5);
         UnitManager unit = Play.Visitor();
         var downer = unit.GetComponent<Downer>();
-        Knock(unit.door);
+        Play.Knock(unit.door);
         Assert.True(downer._Uper.activeSelf);
         Open(unit.door);
         Engine.MousePosition = new Vector3(Screen.width / 2f, Screen.height, 0f);
         Engine.Run(1.2f);
         Assert.True(CameraManager.Inst.target.y >= 2.5f);
-        Unhurt(unit);
+        Play.Unhurt(unit);
 
         Engine.MousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
-        Shut(unit.door);
+        Play.Shut(unit.door);
         unit = Next(unit);
-        Knock(unit.door);
+        Play.Knock(unit.door);
         Hit(3.5f);
         Hurt("E8");
         Assert.False(unit.gameObject.activeSelf);
@@ -303,8 +268,8 @@ public class VisitorTests1
         UnitManager unit = Play.Visitor();
         Engine.Run(1f);
         Assert.True(unit.gameObject.activeSelf);
-        Eye();
-        Unhurt(unit);
+        Play.Eye();
+        Play.Unhurt(unit);
 
         unit = Next(unit);
         Engine.Run(2.8f);
@@ -323,15 +288,15 @@ public class VisitorTests1
         Open(others[0]);
         Open(others[1]);
         Open(unit.door);
-        Unhurt(unit);
-        Shut(others[0]);
-        Shut(others[1]);
+        Play.Unhurt(unit);
+        Play.Shut(others[0]);
+        Play.Shut(others[1]);
 
         unit = Next(unit);
         Open(unit.door);
         Assert.True(CameraManager.Inst.cam.orthographicSize > 12f);
         Assert.False(unit.door.sideDoor.activeSelf);
-        Shut(unit.door);
+        Play.Shut(unit.door);
         Hurt("D3");
         Assert.False(unit.gameObject.activeSelf);
     }
@@ -341,13 +306,13 @@ public class VisitorTests1
     {
         Play.Shift("D4_DoorShaker", 3);
         UnitManager unit = Play.Visitor();
-        Knock(unit.door);
+        Play.Knock(unit.door);
         Assert.True(unit.inDoor);
-        Eye();
+        Play.Eye();
         Assert.True(unit.gameObject.activeSelf);
         Engine.Run(7f);
-        Eye();
-        Unhurt(unit);
+        Play.Eye();
+        Play.Unhurt(unit);
 
         unit = Next(unit);
         Open(unit.door);
@@ -366,12 +331,12 @@ public class VisitorTests1
         int closes = 0;
         while (unit.gameObject.activeSelf && closes < 7)
         {
-            Shut(unit.door);
+            Play.Shut(unit.door);
             closes++;
             Engine.Run(0.7f);
         }
         Assert.InRange(closes, 4, 6);
-        Unhurt(unit);
+        Play.Unhurt(unit);
 
         unit = Next(unit);
         Engine.Run(8f);
@@ -392,7 +357,7 @@ public class VisitorTests1
         Assert.True(unit.door.doorIsOpen);
         Assert.True(unit.door.noDoor);
         Engine.Run(3f);
-        Unhurt(unit);
+        Play.Unhurt(unit);
         Assert.False(unit.door.doorIsOpen);
 
         unit = Next(unit);
@@ -415,13 +380,13 @@ public class VisitorTests1
         UnitManager unit = Play.Visitor();
         Engine.Run(3.2f);
         Assert.False(unit.door.doorNoOpen);
-        Shut(unit.door);
+        Play.Shut(unit.door);
         Hurt("E6");
         Assert.False(unit.gameObject.activeSelf);
 
         unit = Next(unit);
         Engine.Run(3.2f);
-        Shut(LVManager.Inst.doorsPos.First(p => p.door != unit.door).door);
+        Play.Shut(LVManager.Inst.doorsPos.First(p => p.door != unit.door).door);
         Play.Click();
         Hurt("E6", 1f);
         Assert.False(unit.gameObject.activeSelf);
@@ -451,7 +416,7 @@ public class VisitorTests1
 
         Play.Shift("D4_DoorShaker", 3);
         unit = Play.Visitor();
-        Knock(unit.door);
+        Play.Knock(unit.door);
         Engine.Run(9.5f);
         Assert.Equal(3f, GameManager.Inst.HP);
         Hit(1f);
@@ -464,7 +429,7 @@ public class VisitorTests1
     {
         Play.Shift("E8_Downer", 5);
         UnitManager unit = Play.Visitor();
-        Knock(unit.door);
+        Play.Knock(unit.door);
         EyeManager.Inst.Imagination(true);
         Hit(1f);
         EyeManager.Inst.Imagination(false);

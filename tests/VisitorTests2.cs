@@ -6,32 +6,8 @@ using Xunit;
 
 public class VisitorTests2
 {
-    static void Open(DoorManager door)
-    {
-        Play.Hover(door);
-        Play.Hold(0, 0.6f);
-    }
-
-    static void Shut(DoorManager door)
-    {
-        Play.Hover(door);
-        Play.Click();
-    }
-
-    static void Knock(DoorManager door)
-    {
-        Play.Hover(door);
-        Play.Click(1);
-    }
-
-    // The eye button held for a moment (its EventTrigger: pointer down, pointer up).
-    static void Eye(float seconds = 0.1f)
-    {
-        EyeManager.Inst.Imagination(true);
-        Engine.Run(seconds);
-        EyeManager.Inst.Imagination(false);
-        Engine.Step();
-    }
+    // Play.Open with the hold this file's timings count on.
+    static void Open(DoorManager door) => Play.Open(door, 0.6f);
 
     // Opens `n` doors other than this one.
     static void OpenOthers(DoorManager door, int n)
@@ -40,20 +16,7 @@ public class VisitorTests2
             if (p.door != door && !p.door.doorIsOpen && n-- > 0) Open(p.door);
     }
 
-    static void Hurt(string code)
-    {
-        Assert.Equal(2f, GameManager.Inst.HP);
-        Assert.Equal(code, GameOverManager.deathMessage);
-        Assert.DoesNotContain(Engine.Lines, l => l.StartsWith("exception:"));
-    }
-
     static bool Shown(string name) => System.Array.Exists(Object.FindObjectsOfType<SpriteRenderer>(), r => r.name == name);
-
-    static void Unhurt()
-    {
-        Assert.Equal(3f, GameManager.Inst.HP);
-        Assert.DoesNotContain(Engine.Lines, l => l.StartsWith("exception:"));
-    }
 
     // The pointer at a screen offset from the centre in world units at the camera's size: x 4.5 turns
     // the view right (target x 3), 0 brings it back.
@@ -71,20 +34,20 @@ public class VisitorTests2
         UnitManager unit = Play.Visitor();
         Open(unit.door);
         Assert.True(unit.GetComponent<Animator>().GetBool("show"));
-        Shut(unit.door);
-        Hurt("D6");
+        Play.Shut(unit.door);
+        Play.Hurt("D6");
         Assert.False(unit.gameObject.activeSelf);
 
         Play.Shift("D6_DoorMan", 4);
         unit = Play.Visitor();
         Open(unit.door);
-        Eye();
+        Play.Eye();
         Assert.True(unit.gameObject.activeSelf);
         OpenOthers(unit.door, 2);
-        Eye();
+        Play.Eye();
         Assert.False(unit.gameObject.activeSelf);
         Assert.False(unit.door.doorIsOpen);
-        Unhurt();
+        Play.Unhurt();
     }
 
     // Steps until the clock's whole second is a multiple of 5 less one, at its .6: a hold of 0.6 s from
@@ -107,7 +70,7 @@ public class VisitorTests2
         WaitForFiveLessOne();
         Engine.Run(1.5f);
         Open(unit.door);
-        Hurt("D6");
+        Play.Hurt("D6");
         Assert.False(unit.gameObject.activeSelf);
         Assert.False(unit.door.doorIsOpen);
 
@@ -119,7 +82,7 @@ public class VisitorTests2
         Open(unit.door);
         Assert.Equal(0, (int)GameManager.Inst.Second % 5);
         Assert.False(unit.gameObject.activeSelf);
-        Unhurt();
+        Play.Unhurt();
     }
 
     [Fact]
@@ -128,9 +91,9 @@ public class VisitorTests2
         Play.Shift("D6_Healer", 4);
         UnitManager unit = Play.Visitor();
         Engine.Run(15.8f);
-        Unhurt();
+        Play.Unhurt();
         Engine.Run(0.3f);
-        Hurt("D6");
+        Play.Hurt("D6");
         Assert.False(unit.gameObject.activeSelf);
     }
 
@@ -145,7 +108,7 @@ public class VisitorTests2
         Assert.True(dimension.repeatGageBar.gameObject.activeSelf);
         Assert.True(dimension.clickB.gameObject.activeInHierarchy);
         Engine.Run(2f);
-        Hurt("D7");
+        Play.Hurt("D7");
         Assert.False(unit.gameObject.activeSelf);
         Assert.False(unit.door.doorIsOpen);
         Assert.False(CameraManager.Inst.noCam);
@@ -158,7 +121,7 @@ public class VisitorTests2
         Assert.False(unit.door.doorIsOpen);
         Assert.False(unit.door.noDoor);
         Assert.False(CameraManager.Inst.noCam);
-        Unhurt();
+        Play.Unhurt();
     }
 
     [Fact]
@@ -168,9 +131,9 @@ public class VisitorTests2
         UnitManager unit = Play.Visitor();
         Open(unit.door);
         Assert.True(Play.Printed("sound: openMouthSFX"));
-        Shut(unit.door);
+        Play.Shut(unit.door);
         Assert.True(unit.door.doorIsOpen);
-        Hurt("D7");
+        Play.Hurt("D7");
         Assert.True(unit.gameObject.activeSelf);
 
         Play.Shift("D7_AnotherWall", 5);
@@ -180,12 +143,12 @@ public class VisitorTests2
         int closes = 0;
         while (unit.gameObject.activeSelf && closes < 7)
         {
-            Shut(unit.door);
+            Play.Shut(unit.door);
             closes++;
         }
         Assert.False(unit.gameObject.activeSelf);
         Assert.InRange(closes, 3, 6);
-        Unhurt();
+        Play.Unhurt();
     }
 
     [Fact]
@@ -196,20 +159,20 @@ public class VisitorTests2
         var error = unit.GetComponent<ErrorTarget>();
         Engine.Run(1f);
         Assert.False(error.error);
-        Knock(unit.door);
+        Play.Knock(unit.door);
         Engine.Run(1.5f);
         Assert.True(error.cam.childCount > 10);
-        Eye();
+        Play.Eye();
         Assert.False(unit.gameObject.activeSelf);
-        Unhurt();
+        Play.Unhurt();
 
         Play.Shift("I4_ErrorTarget", 3);
         unit = Play.Visitor();
-        Knock(unit.door);
+        Play.Knock(unit.door);
         Engine.Run(7.9f);
-        Unhurt();
+        Play.Unhurt();
         Engine.Run(0.2f);
-        Hurt("I4");
+        Play.Hurt("I4");
         Assert.False(unit.gameObject.activeSelf);
     }
 
@@ -218,7 +181,7 @@ public class VisitorTests2
     {
         Play.Shift("I4_EyeBlinker", 3);
         UnitManager unit = Play.Visitor();
-        Knock(unit.door);
+        Play.Knock(unit.door);
         Engine.Run(1f);
         Assert.True(unit.inDoor);
         Assert.True(Shown("EyeBlink(Clone)"));
@@ -227,13 +190,13 @@ public class VisitorTests2
         EyeManager.Inst.Imagination(false);
         Assert.False(unit.gameObject.activeSelf);
         Assert.False(Shown("EyeBlink(Clone)"));
-        Unhurt();
+        Play.Unhurt();
 
         Play.Shift("I4_EyeBlinker", 3);
         unit = Play.Visitor();
-        Knock(unit.door);
+        Play.Knock(unit.door);
         Engine.Run(6.1f);
-        Hurt("I4");
+        Play.Hurt("I4");
         Assert.False(unit.gameObject.activeSelf);
     }
 
@@ -242,21 +205,21 @@ public class VisitorTests2
     {
         Play.Shift("I1_ProKnocker", 2);
         UnitManager unit = Play.Visitor();
-        Knock(unit.door);
+        Play.Knock(unit.door);
         Engine.Run(4.5f);
         Assert.True(GameManager.Inst.noTimer);
         IllusionManager illusion = Object.FindObjectOfType<IllusionManager>();
         Assert.NotNull(illusion);
-        Eye();
+        Play.Eye();
         Assert.False(unit.gameObject.activeSelf);
         Assert.False(GameManager.Inst.noTimer);
         Assert.False(illusion.gameObject.activeSelf);
-        Unhurt();
+        Play.Unhurt();
 
         Play.Shift("I1_ProKnocker", 2);
         unit = Play.Visitor();
         Open(unit.door);
-        Hurt("I1");
+        Play.Hurt("I1");
         Assert.False(unit.gameObject.activeSelf);
         Assert.False(unit.door.doorIsOpen);
     }
@@ -268,20 +231,20 @@ public class VisitorTests2
         UnitManager unit = Play.Visitor();
         var shadow = unit.GetComponent<ShadowMan>();
         Open(unit.door);
-        Eye();
+        Play.Eye();
         Assert.True(unit.gameObject.activeSelf);
-        Shut(unit.door);
+        Play.Shut(unit.door);
         while (!shadow.ready) Engine.Step();
-        Eye();
+        Play.Eye();
         Assert.False(unit.gameObject.activeSelf);
-        Unhurt();
+        Play.Unhurt();
 
         Play.Shift("I2_ShadowMan", 2);
         unit = Play.Visitor();
         shadow = unit.GetComponent<ShadowMan>();
         while (!shadow.ready) Engine.Step();
         Open(unit.door);
-        Hurt("I2");
+        Play.Hurt("I2");
         Assert.False(unit.gameObject.activeSelf);
         Assert.False(unit.door.doorIsOpen);
     }
@@ -308,7 +271,7 @@ public class VisitorTests2
         Engine.Step();
         Assert.False(unit.gameObject.activeSelf);
         Assert.True(LVManager.Inst.creation);
-        Unhurt();
+        Play.Unhurt();
     }
 
     [Fact]
@@ -320,7 +283,7 @@ public class VisitorTests2
         Open(unit.door);
         Assert.True(CursorManager.itemGet);
         Play.Click(1);
-        Hurt("I3");
+        Play.Hurt("I3");
         Assert.Equal(1, GameManager.Inst.point);
         Assert.False(unit.gameObject.activeSelf);
         Assert.False(CursorManager.itemGet);
@@ -328,10 +291,10 @@ public class VisitorTests2
         Play.Shift("I3_FakeItem", 3);
         unit = Play.Visitor();
         Open(unit.door);
-        Shut(unit.door);
+        Play.Shut(unit.door);
         Assert.False(unit.gameObject.activeSelf);
         Assert.False(CursorManager.itemGet);
-        Unhurt();
+        Play.Unhurt();
     }
 
     [Fact]
@@ -342,18 +305,18 @@ public class VisitorTests2
         Engine.Run(1f);
         Assert.False(RouletteManager.Inst.creation);
         OpenOthers(null, 3);
-        Eye();
+        Play.Eye();
         Assert.False(unit.gameObject.activeSelf);
         Assert.Equal(Color.white, CameraManager.Inst.lighter.color);
         Assert.True(RouletteManager.Inst.creation);
-        Unhurt();
+        Play.Unhurt();
 
         Play.Shift("I5_NoLighter", 4);
         unit = Play.Visitor();
         Engine.Run(9.8f);
-        Unhurt();
+        Play.Unhurt();
         Engine.Run(0.3f);
-        Hurt("I5");
+        Play.Hurt("I5");
         Assert.False(unit.gameObject.activeSelf);
     }
 
@@ -365,10 +328,10 @@ public class VisitorTests2
         Engine.Step();
         Assert.True(unit.door.doorIsOpen);
         Assert.False(GameManager.Inst.scanner.move);
-        Shut(unit.door);
+        Play.Shut(unit.door);
         Assert.True(unit.GetComponent<DarkLord>().trap);
         Engine.Run(6.2f);
-        Hurt("I6");
+        Play.Hurt("I6");
         Assert.True(unit.gameObject.activeSelf);
         Engine.Run(5f);
         Assert.Equal(1f, GameManager.Inst.HP);
@@ -376,7 +339,7 @@ public class VisitorTests2
 
         Play.Shift("I6_DarkLord", 4);
         unit = Play.Visitor();
-        Shut(unit.door);
+        Play.Shut(unit.door);
         for (int i = 0; i < 10; i++)
         {
             Look(i % 2 == 0 ? 4.5f : -4.5f);
@@ -384,7 +347,7 @@ public class VisitorTests2
         }
         Assert.False(unit.gameObject.activeSelf);
         Assert.True(GameManager.Inst.scanner.move);
-        Unhurt();
+        Play.Unhurt();
     }
 
     [Fact]
@@ -395,7 +358,7 @@ public class VisitorTests2
         Play.Click(1);
         Assert.True(Play.Printed("sound: waves"));
         Engine.Run(7.1f);
-        Hurt("I7");
+        Play.Hurt("I7");
         Engine.Run(2f);
         Assert.Equal(1f, GameManager.Inst.HP);
         Engine.Run(2f);
@@ -410,7 +373,7 @@ public class VisitorTests2
             Look(0f);
         }
         Assert.False(unit.gameObject.activeSelf);
-        Unhurt();
+        Play.Unhurt();
     }
 
     [Fact]
@@ -418,17 +381,17 @@ public class VisitorTests2
     {
         Play.Shift("U3_Echoing", 7);
         UnitManager unit = Play.Visitor();
-        Eye();
+        Play.Eye();
         Assert.True(unit.gameObject.activeSelf);
         Engine.Run(2.2f);
-        Eye();
+        Play.Eye();
         Assert.False(unit.gameObject.activeSelf);
-        Unhurt();
+        Play.Unhurt();
 
         Play.Shift("U3_Echoing", 7);
         unit = Play.Visitor();
         Engine.Run(7.1f);
-        Hurt("U3");
+        Play.Hurt("U3");
         Assert.False(unit.gameObject.activeSelf);
     }
 
@@ -446,10 +409,10 @@ public class VisitorTests2
             Assert.True(ego.activeInHierarchy);
             Assert.Contains(LVManager.Inst.doorsPos, p => p.door != unit.door && p.door.doorIsOpen && p.creationPos.position == ego.transform.position);
         }
-        Shut(unit.door);
+        Play.Shut(unit.door);
         Assert.False(unit.gameObject.activeSelf);
         foreach (DoorsPos p in LVManager.Inst.doorsPos) Assert.False(p.door.doorIsOpen);
-        Unhurt();
+        Play.Unhurt();
 
         Play.Shift("A1_Cassian1", 7);
         unit = Play.Visitor();
@@ -457,8 +420,8 @@ public class VisitorTests2
         int oxygen = GameManager.Inst.scanner.oxygen;
         DoorManager alterEgo = null;
         foreach (DoorsPos p in LVManager.Inst.doorsPos) if (p.door.doorIsOpen && p.door != unit.door) alterEgo = p.door;
-        Shut(alterEgo);
-        Hurt("A1");
+        Play.Shut(alterEgo);
+        Play.Hurt("A1");
         Assert.True(GameManager.Inst.scanner.oxygen <= oxygen - oxygen / 2);
         Assert.False(unit.gameObject.activeSelf);
     }
@@ -468,21 +431,21 @@ public class VisitorTests2
     {
         Play.Shift("I1_ProKnocker", 2);
         UnitManager unit = Play.Visitor();
-        Knock(unit.door);
+        Play.Knock(unit.door);
         while (!unit.inDoor) Engine.Step();
         Engine.Run(9.9f);
-        Unhurt();
+        Play.Unhurt();
         Engine.Run(0.2f);
-        Hurt("I1");
+        Play.Hurt("I1");
         Assert.False(unit.gameObject.activeSelf);
         Assert.False(GameManager.Inst.noTimer);
 
         Play.Shift("I2_ShadowMan", 2);
         unit = Play.Visitor();
         Engine.Run(9.9f);
-        Unhurt();
+        Play.Unhurt();
         Engine.Run(0.2f);
-        Hurt("I2");
+        Play.Hurt("I2");
         Assert.False(unit.gameObject.activeSelf);
     }
 }

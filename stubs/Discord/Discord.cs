@@ -33,33 +33,24 @@ namespace Discord
 
     public class ResultException : Exception
     {
-        public readonly Result Result;
-
         public ResultException(Result result) : base(result.ToString())
         {
-            Result = result;
         }
     }
 
     public struct ActivityTimestamps
     {
         public long Start;
-        public long End;
     }
 
     public struct ActivityAssets
     {
         public string LargeImage;
-        public string LargeText;
-        public string SmallImage;
-        public string SmallText;
     }
 
     public struct Activity
     {
         public ActivityType Type;
-        public string Name;
-        public string State;
         public string Details;
         public ActivityTimestamps Timestamps;
         public ActivityAssets Assets;

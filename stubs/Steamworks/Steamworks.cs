@@ -31,9 +31,7 @@ namespace Steamworks
 
     public enum ELeaderboardUploadScoreMethod
     {
-        k_ELeaderboardUploadScoreMethodNone = 0,
         k_ELeaderboardUploadScoreMethodKeepBest = 1,
-        k_ELeaderboardUploadScoreMethodForceUpdate = 2,
     }
 
     public struct LeaderboardFindResult_t
@@ -45,11 +43,6 @@ namespace Steamworks
     public struct LeaderboardScoreUploaded_t
     {
         public byte m_bSuccess;
-        public SteamLeaderboard_t m_hSteamLeaderboard;
-        public int m_nScore;
-        public byte m_bScoreChanged;
-        public int m_nGlobalRankNew;
-        public int m_nGlobalRankPrevious;
     }
 
     public static class SteamAPI
@@ -62,15 +55,6 @@ namespace Steamworks
         public static bool Init()
         {
             return true;
-        }
-
-        public static bool IsSteamRunning()
-        {
-            return true;
-        }
-
-        public static void Shutdown()
-        {
         }
 
         // Hands every finished call result to the CallResult waiting for it.
@@ -97,11 +81,6 @@ namespace Steamworks
         static readonly HashSet<string> achieved = new HashSet<string>();
         static readonly List<string> boardNames = new List<string>();
         static readonly Dictionary<string, int> bestScores = new Dictionary<string, int>();
-
-        public static bool RequestCurrentStats()
-        {
-            return true;
-        }
 
         public static bool GetAchievement(string pchName, out bool pbAchieved)
         {
@@ -149,20 +128,13 @@ namespace Steamworks
             if (id == 0 || id > (ulong)boardNames.Count) return SteamAPICall_t.Invalid;
             string name = boardNames[(int)id - 1];
             int old;
-            bool had = bestScores.TryGetValue(name, out old);
-            bool keepBest = eLeaderboardUploadScoreMethod == ELeaderboardUploadScoreMethod.k_ELeaderboardUploadScoreMethodKeepBest;
-            bool changed = !had || !keepBest || nScore > old;
-            if (changed) bestScores[name] = nScore;
+            if (!bestScores.TryGetValue(name, out old) || nScore > old) bestScores[name] = nScore;
             Engine.Print("steam: leaderboard " + name + " " + nScore + " (best " + bestScores[name] + ")");
-            return SteamAPI.Queue(new LeaderboardScoreUploaded_t
-            {
-                m_bSuccess = 1, m_hSteamLeaderboard = hSteamLeaderboard, m_nScore = nScore,
-                m_bScoreChanged = (byte)(changed ? 1 : 0), m_nGlobalRankNew = 1, m_nGlobalRankPrevious = had ? 1 : 0
-            });
+            return SteamAPI.Queue(new LeaderboardScoreUploaded_t { m_bSuccess = 1 });
         }
     }
 
-    public sealed class CallResult<T> : IDisposable
+    public sealed class CallResult<T>
     {
         public delegate void APIDispatchDelegate(T param, bool bIOFailure);
 
@@ -186,22 +158,6 @@ namespace Steamworks
             if (func != null) callback = func;
             call = hAPICall.m_SteamAPICall;
             if (SteamAPI.pending.ContainsKey(call)) SteamAPI.Schedule();
-        }
-
-        public bool IsActive()
-        {
-            return call != 0;
-        }
-
-        public void Cancel()
-        {
-            call = 0;
-        }
-
-        public void Dispose()
-        {
-            Cancel();
-            SteamAPI.listeners.Remove(Deliver);
         }
 
         void Deliver()

@@ -30,7 +30,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
 
         public AsyncOperationStatus Status { get { return state == null ? AsyncOperationStatus.None : state.status; } }
         public TObject Result { get { return state == null ? default(TObject) : state.result; } }
-        public bool IsDone { get { return state != null && state.done; } }
 
         // Raised once the load is done; a handler added after that runs at once.
         public event Action<AsyncOperationHandle<TObject>> Completed

@@ -75,8 +75,6 @@ namespace UnityEngine
         public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) => Values.TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : defaultValue;
         public static void SetInt(string key, int value) => Set(key, value.ToString());
-        public static void DeleteAll() { Values.Clear(); File.Delete(FilePath); }
-        public static void Save() { }
     }
 
     public class Debug
@@ -84,7 +82,6 @@ namespace UnityEngine
         public static void Log(object message) => Engine.Print("log: " + message);
         public static void LogWarning(object message) => Engine.Print("warning: " + message);
         public static void LogError(object message) => Engine.Print("error: " + message);
-        public static void LogException(Exception exception) => Engine.Report(exception, "LogException");
     }
 
     public class SystemInfo

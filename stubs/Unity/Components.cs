@@ -100,8 +100,6 @@ namespace UnityEngine
 
         public void SetTrigger(string name) { parameters[name] = true; Schedule(name); }
 
-        public void ResetTrigger(string name) => parameters.Remove(name);
-
         public void SetBool(string name, bool value)
         {
             bool was = GetBool(name);
@@ -115,8 +113,6 @@ namespace UnityEngine
         public void SetInteger(string name, int value) => parameters[name] = value;
 
         public int GetInteger(string name) => parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
-
-        public void SetFloat(string name, float value) => parameters[name] = value;
 
         public void Rebind()
         {
@@ -194,7 +190,6 @@ namespace UnityEngine
         public float pitch { get; set; } = 1;
         public float panStereo { get; set; }
         public bool loop { get; set; }
-        public bool playOnAwake { get; set; }
 
         public bool isPlaying => playing && clip != null && (loop || Engine.UnscaledNow < endsAt);
 

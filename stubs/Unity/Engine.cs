@@ -34,7 +34,6 @@ namespace Stubs
 
         public static readonly List<string> Lines = new List<string>();
         public static bool Quit;
-        public static string ActiveScene { get; private set; } = "";
 
         // ---- output ----
 
@@ -65,14 +64,13 @@ namespace Stubs
             }
             foreach (GameObject root in Roots.Where(r => !r.dontDestroy).ToList()) DestroyNow(root);
             foreach (GameObject p in objects.Where(o => o.prefab).ToList()) DestroyNow(p);
-            ActiveScene = name;
             Print("scene: " + name);
             building = true;
             int first = objects.Count;
             try { build(); }
             finally { building = false; }
             foreach (GameObject go in objects.Skip(first).Where(o => o.transform.parent == null).ToList()) Refresh(go);
-            SceneManager.RaiseLoaded(name);
+            SceneManager.RaiseLoaded();
         }
 
         public static void Prefab(GameObject go) => go.prefab = true;
@@ -185,7 +183,7 @@ namespace Stubs
         // ---- input ----
 
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), wasHeld = new HashSet<KeyCode>();
-        internal static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+        internal static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
         static readonly bool[] mouseHeld = new bool[3], mouseWasHeld = new bool[3];
         internal static readonly bool[] mouseDown = new bool[3], mouseUp = new bool[3];
         static Vector3 lastMouse;
@@ -200,16 +198,12 @@ namespace Stubs
 
         public static void SetMouseButton(int button, bool isHeld) => mouseHeld[button] = isHeld;
 
-        internal static bool KeyHeld(KeyCode key) => held.Contains(key);
-
         internal static bool MouseHeld(int button) => mouseHeld[button];
 
         static void ReadInput()
         {
             down.Clear();
-            up.Clear();
             foreach (KeyCode k in held) if (!wasHeld.Contains(k)) down.Add(k);
-            foreach (KeyCode k in wasHeld) if (!held.Contains(k)) up.Add(k);
             wasHeld.Clear();
             wasHeld.UnionWith(held);
             for (int i = 0; i < 3; i++)
@@ -328,7 +322,6 @@ namespace Stubs
             held.Clear();
             Array.Clear(mouseHeld);
             ReadInput();
-            ActiveScene = "";
         }
     }
 }

@@ -3,7 +3,6 @@
 // position advances with time since Start.
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 
 namespace UnityEngine
 {
@@ -14,7 +13,6 @@ namespace UnityEngine
             public AudioClip clip;
             public bool loop;
             public float startTime;
-            public Stopwatch watch;
         }
 
         static readonly Dictionary<string, Recording> recordings = new Dictionary<string, Recording>();
@@ -46,18 +44,18 @@ namespace UnityEngine
             clip.SetData(data, 0);
             recordings[deviceName ?? ""] = new Recording
             {
-                clip = clip, loop = loop, startTime = Time.realtimeSinceStartup, watch = Stopwatch.StartNew()
+                clip = clip, loop = loop, startTime = Time.realtimeSinceStartup
             };
             return clip;
         }
 
-        // Samples recorded so far: the time since Start (the player's clock, or the wall clock while a
-        // frame busy-waits, whichever is ahead) times the frequency; 0 when not recording.
+        // Samples recorded so far: the time since Start on Time.realtimeSinceStartup (which also grows
+        // while a frame busy-waits) times the frequency; 0 when not recording.
         public static int GetPosition(string deviceName)
         {
             Recording r;
             if (!recordings.TryGetValue(deviceName ?? "", out r)) return 0;
-            double seconds = Math.Max(Time.realtimeSinceStartup - r.startTime, r.watch.Elapsed.TotalSeconds);
+            double seconds = Time.realtimeSinceStartup - r.startTime;
             long pos = (long)(seconds * r.clip.frequency);
             int length = r.clip.samples;
             if (r.loop) return (int)(pos % length);
@@ -67,11 +65,6 @@ namespace UnityEngine
         public static void End(string deviceName)
         {
             recordings.Remove(deviceName ?? "");
-        }
-
-        public static bool IsRecording(string deviceName)
-        {
-            return recordings.ContainsKey(deviceName ?? "");
         }
     }
 }

@@ -25,7 +25,6 @@ namespace UnityEngine.Networking
 {
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
-        public UnityWebRequest webRequest { get; internal set; }
     }
 
     public class UnityWebRequest : IDisposable
@@ -38,10 +37,8 @@ namespace UnityEngine.Networking
         readonly WWWForm form;
         UnityWebRequestAsyncOperation operation;
 
-        public string url { get { return uri; } }
         public Result result { get; private set; }
         public string error { get; private set; }
-        public long responseCode { get; private set; }
 
         UnityWebRequest(string uri, WWWForm form)
         {
@@ -59,7 +56,7 @@ namespace UnityEngine.Networking
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             if (operation != null) return operation;
-            operation = new UnityWebRequestAsyncOperation { webRequest = this };
+            operation = new UnityWebRequestAsyncOperation();
             result = Result.InProgress;
             Task<HttpResponseMessage> send;
             try
@@ -81,7 +78,7 @@ namespace UnityEngine.Networking
             {
                 using (HttpResponseMessage response = send.GetAwaiter().GetResult())
                 {
-                    responseCode = (long)response.StatusCode;
+                    long responseCode = (long)response.StatusCode;
                     if (responseCode >= 400)
                     {
                         result = Result.ProtocolError;

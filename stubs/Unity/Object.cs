@@ -58,8 +58,6 @@ namespace UnityEngine
 
         public string tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -103,24 +101,10 @@ namespace UnityEngine
             components.Add(c);
         }
 
-        internal void ReplaceTransform(Transform t)
-        {
-            Transform old = transform;
-            t.CopyFrom(old);
-            components[0] = t;
-            t.owner = this;
-        }
-
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
         public Component AddComponent(Type type)
         {
-            if (type == typeof(RectTransform))
-            {
-                if (transform is RectTransform r) return r;
-                ReplaceTransform(new RectTransform());
-                return transform;
-            }
             Component c = (Component)Activator.CreateInstance(type, true);
             Attach(c);
             Engine.Added(c);
@@ -148,8 +132,6 @@ namespace UnityEngine
             foreach (Transform child in go.transform.children) Collect(child.gameObject, includeInactive, found);
         }
 
-        public bool CompareTag(string t) => tag == t;
-
         public static GameObject[] FindGameObjectsWithTag(string tag) =>
             Engine.LiveObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
     }
@@ -173,8 +155,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
-
-        public bool CompareTag(string t) => owner.tag == t;
     }
 
     public class Behaviour : Component
@@ -219,8 +199,6 @@ namespace UnityEngine
         {
             foreach (Coroutine c in coroutines.Where(c => c.root == routine).ToList()) c.Stop();
         }
-
-        public void StopCoroutine(Coroutine routine) => routine?.Stop();
 
         public void StopAllCoroutines()
         {

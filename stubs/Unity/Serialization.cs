@@ -64,7 +64,6 @@ namespace Stubs
                     ct.localScale = st.localScale;
                     if (ct is RectTransform cr && st is RectTransform sr)
                     {
-                        cr.sizeDelta = sr.sizeDelta;
                         cr.offsetMin = sr.offsetMin;
                         cr.offsetMax = sr.offsetMax;
                     }
@@ -218,8 +217,6 @@ namespace UnityEngine
     public static class JsonUtility
     {
         public static string ToJson(object obj) => Stubs.Serialized.ToJson(obj);
-
-        public static string ToJson(object obj, bool prettyPrint) => Stubs.Serialized.ToJson(obj);
 
         public static T FromJson<T>(string json) => (T)Stubs.Serialized.FromJson(json, typeof(T));
     }

@@ -11,16 +11,12 @@ namespace UnityEngine
         public static float deltaTime => Engine.InFixedUpdate ? fixedDeltaTime : Engine.DeltaTime;
         public static float unscaledDeltaTime => Engine.UnscaledDeltaTime;
         public static float time => (float)(Engine.InFixedUpdate ? Engine.FixedNow : Engine.ScaledNow);
-        public static float unscaledTime => (float)Engine.UnscaledNow;
         public static float realtimeSinceStartup => (float)Engine.RealtimeInFrame;
-        public static int frameCount => Engine.FrameCount;
     }
 
     public class Input
     {
         public static bool GetKeyDown(KeyCode key) => Engine.down.Contains(key);
-        public static bool GetKey(KeyCode key) => Engine.KeyHeld(key);
-        public static bool GetKeyUp(KeyCode key) => Engine.up.Contains(key);
         public static bool GetMouseButtonDown(int button) => Engine.mouseDown[button];
         public static bool GetMouseButton(int button) => Engine.MouseHeld(button);
         public static bool GetMouseButtonUp(int button) => Engine.mouseUp[button];

@@ -71,17 +71,6 @@ namespace UnityEngine
         }
 
         public IEnumerator GetEnumerator() => new List<Transform>(children).GetEnumerator();
-
-        internal virtual void CopyFrom(Transform other)
-        {
-            local = other.local;
-            localRot = other.localRot;
-            localScale = other.localScale;
-            parentTransform = other.parentTransform;
-            if (parentTransform != null) parentTransform.children[parentTransform.children.IndexOf(other)] = this;
-            children.AddRange(other.children);
-            foreach (Transform c in children) c.parentTransform = this;
-        }
     }
 
     public sealed class RectTransform : Transform
@@ -92,21 +81,8 @@ namespace UnityEngine
             set => localPosition = new Vector3(value.x, value.y, localPosition.z);
         }
 
-        public Vector2 sizeDelta { get; set; }
-
         public Vector2 offsetMin { get; set; }
 
         public Vector2 offsetMax { get; set; }
-
-        internal override void CopyFrom(Transform other)
-        {
-            base.CopyFrom(other);
-            if (other is RectTransform r)
-            {
-                sizeDelta = r.sizeDelta;
-                offsetMin = r.offsetMin;
-                offsetMax = r.offsetMax;
-            }
-        }
     }
 }
