@@ -530,7 +530,7 @@ public static class MainGameScene
     static void GameOver(Transform parent)
     {
         var over = Go("GameOverManager").AddComponent<GameOverManager>();
-        over._EndingDay = 6;
+        over._EndingDay = 7;
         GameObject lost = Ui("GameOverUI", parent, false);
         lost.AddComponent<Animator>();
         over.gameOverUI = lost;

@@ -206,11 +206,11 @@ public class GameOverManager : MonoBehaviour
                     "\nPosters Recovered: " + GameManager.Inst.point.ToString() +
                     "\nDamage: " + GameManager.dmg.ToString() +
                     "\nThe Shifted-Remains: " + GameManager.creationUnit.ToString();
-            Proposal();
             // Same scoring as CurGameWin: minus the minute, plus posters, minus 3 per damage, plus
             // 2 per remain. Example: minute 12, posters 8, dmg 2, remains 3 gives -12+8-6+6 = -4.
-            // State and Proposal have already added their share.
+            // State has already added its share; Proposal adds its own after, on the whole sum.
             Pojet += -(int)GameManager.Inst.Minute + GameManager.Inst.point - GameManager.dmg * 3 + GameManager.creationUnit * 2;
+            Proposal();
 
             _TotalText.gameObject.SetActive(true);
             _TotalText.text = "Total" + ":\n" + "<size=18>" + Pojet.ToString();

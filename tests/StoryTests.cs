@@ -458,9 +458,9 @@ public class StoryTests
     }
 
     [Fact]
-    public void NextDayOnTheEndingDayKeepsItAndShowsTheEndContent()
+    public void NextDayAfterTheEndingDayGoesBackToItAndShowsTheEndContent()
     {
-        Enter(6);
+        Enter(8);
         string dir = System.Environment.GetEnvironmentVariable("GAME_DATA_PATH");
         GameManager.Inst.point = 30;
         Engine.Run(12f);
@@ -468,7 +468,7 @@ public class StoryTests
         Assert.Equal("NoNextDay", Play.Field<TMP_Text>(GameOverManager.Inst, "_Day5NectDayext").text);
         Assert.True(GameManager.endContent);
         Engine.Run(2.1f);
-        Assert.Contains("\"_Day\":6", File.ReadAllText(dir + "/SaveData/StatData.json"));
+        Assert.Contains("\"_Day\":7", File.ReadAllText(dir + "/SaveData/StatData.json"));
         Assert.True(GameManager.Inst.endContentUI.gameObject.activeSelf);
     }
 
@@ -524,7 +524,7 @@ public class StoryTests
     }
 
     [Fact]
-    public void TheGlitchEndingSavesTheEndAndReloads()
+    public void TheGlitchEndingSavesTheDayAfterAndReloadsIntoTheDaySevenLobby()
     {
         Play.NewSave(6, "KIM");
         Play.Start();
@@ -538,8 +538,11 @@ public class StoryTests
         Assert.Equal(1, Engine.Lines.Count(l => l == "scene: MainGame"));
         Engine.Run(2.5f);
         Assert.Equal(2, Engine.Lines.Count(l => l == "scene: MainGame"));
-        Assert.True(GameManager.Inst.endContentUI.gameObject.activeSelf);
-        Assert.Equal(6, MainManuManager.Inst.statData._Day);
+        Assert.Equal(7, MainManuManager.Inst.statData._Day);       // the day after the ending, saved
+        Play.Open(Play.Door(0), 1f);
+        LobbyManager lobby = GameManager.Inst.lobbyUI.GetComponent<LobbyManager>();
+        Assert.Equal("DAY ?", Play.Field<TMP_Text>(lobby, "dayLobbyText").text);
+        Assert.True(Play.Field<GameObject>(lobby, "_Day7UI").activeSelf);  // the boss choice
     }
 
     // ---- J82 to J86 the boss stage ----
@@ -661,5 +664,18 @@ public class StoryTests
         Engine.Run(6f);
         Assert.Equal(2, Engine.Lines.Count(l => l == "scene: MainGame"));
         Assert.Contains("\"_Day\":7", File.ReadAllText(dir + "/SaveData/StatData.json"));
+    }
+
+    [Fact]
+    public void AKeyDuringABossDaysTallyDoublesTheWholeTotal()
+    {
+        EnterBoss(1);
+        Play.Key(KeyCode.LeftShift);
+        GameManager.Inst.bossUnit.page = 4;
+        GameManager.Inst.point = 30;
+        Engine.Run(6f);                                             // state and posters are in
+        Play.Key(KeyCode.Space);
+        Assert.Equal((5 + 30) * 2, GameOverManager.Inst.Pojet);     // as the full tally
+        Assert.EndsWith("70", Play.Field<TMP_Text>(GameOverManager.Inst, "_TotalText").text);
     }
 }
