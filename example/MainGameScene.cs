@@ -22,7 +22,6 @@ public static class MainGameScene
 
     public static void Build(bool mainGame)
     {
-        Unfilled.Clear();
         // ---- camera rig: Camera tagged MainCamera, creak AudioSource, camAnim Animator, 2D light ----
         GameObject camGo = Go("Main Camera");
         camGo.tag = "MainCamera";

@@ -119,10 +119,6 @@ public static class Wiring
         throw new MissingMemberException(target.GetType().Name, member);
     }
 
-    // Names of fields left null by Fill because they need a specific object (for checking the builder;
-    // MainGameScene.Build clears it).
-    public static readonly List<string> Unfilled = new List<string>();
-
     // Gives every still-null serialized field of c a plain new object: strings "", arrays and lists
     // empty, [Serializable] objects new, GameObjects and engine components new objects under `under`
     // (default: c's own GameObject). Null elements of arrays are filled the same way. Fields of the
@@ -146,7 +142,6 @@ public static class Wiring
                 {
                     v = New(f.FieldType, f.Name, under, keep, depth);
                     if (v != null) f.SetValue(o, v);
-                    else Unfilled.Add(t.Name + "." + f.Name);
                 }
                 else if (v is Array a)
                 {
