@@ -52,7 +52,7 @@ public class DiscordController : MonoBehaviour
         {
             try
             {
-                InitializeDiscord();
+                Load();
                 lastTimestamps = GetTimestamps();
                 lastDay = statData._Day;
                 // Subscribed only when Discord was found, so every scene load refreshes the
@@ -93,6 +93,7 @@ public class DiscordController : MonoBehaviour
                 {
                     _Day = "IN THE BACKGATE - DAY ?";
                 }
+                InitializeDiscord();
             }
             catch (Exception ex)
             {

@@ -257,22 +257,23 @@ public class ServiceTests
     }
 
     [Fact]
-    public void DiscordShowsTheSavedDayFromTheFirstReloadOn()
+    public void DiscordShowsTheSavedDayAndTheLaunchTimeFromTheStart()
     {
         using Process client = Process.Start(new ProcessStartInfo(Path.Combine(Root(), "stubs", "Discord", "Discord")) { UseShellExecute = false });
         try
         {
             for (int i = 0; i < 100 && Process.GetProcessesByName("Discord").Length == 0; i++) System.Threading.Thread.Sleep(20);
+            long launch = DateTimeOffset.Now.ToUnixTimeSeconds();
             Play.NewSave(2);
             Play.Start();
-            Assert.Equal(new[] { "discord: Accessing The BACKGATE... since 0" }, Engine.Lines.Where(l => l.StartsWith("discord:")));
+            string first = Engine.Lines.First(l => l.StartsWith("discord:"));
+            Assert.StartsWith("discord: IN THE BACKGATE - DAY II since ", first);
+            Assert.InRange(long.Parse(first.Substring(first.LastIndexOf(' ') + 1)), launch, DateTimeOffset.Now.ToUnixTimeSeconds());
 
             MainManuManager.Inst.GameRetry();
             Engine.Run(0.5f);
 
-            string last = Engine.Lines.Last(l => l.StartsWith("discord:"));
-            Assert.StartsWith("discord: IN THE BACKGATE - DAY II since ", last);
-            Assert.True(long.Parse(last.Substring(last.LastIndexOf(' ') + 1)) > 0);
+            Assert.Equal(first, Engine.Lines.Last(l => l.StartsWith("discord:")));   // the same start time
             Assert.Equal(2, Engine.Lines.Count(l => l == "log: Discord Rich Presence 업데이트에 성공했습니다!"));
         }
         finally
