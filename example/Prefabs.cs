@@ -354,8 +354,9 @@ public static class Prefabs
             Done(abaddon),
             Done(SideUnit("D1_EchoUnradar", typeof(EHWUnitManager), typeof(EchoUnradar))),
             Done(coder),
-            Done(SideUnit("D1_NonExistent", typeof(NonExistent))),
-            Done(SideUnit("D7_NeckOpener", typeof(NeckOpener))),
+            Done(SideUnit("D1_NonExistent", typeof(EHWUnitManager), typeof(NonExistent))),
+            // NeckOpener's click hides the radar before its EHWUnitManager shows the code.
+            Done(SideUnit("D7_NeckOpener", typeof(NeckOpener), typeof(EHWUnitManager))),
             Done(SideUnit("EHWPoster", typeof(EHWPosterManager))),
             Done(SideUnit("D7_EHWFakePoster", typeof(EHWFakePoster))),
             Done(SideUnit("D1_ErrorDoor", typeof(ErrorDoor))));

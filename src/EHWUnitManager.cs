@@ -82,11 +82,13 @@ public class EHWUnitManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Disabling, by success or by damage, lets EHWManager spawn the next unit.
+    /// Disabling, by success or by damage, clears the code picked for this unit and lets EHWManager
+    /// spawn the next unit.
     /// </summary>
     private void OnDisable()
     {
         StopAllCoroutines();
+        RadarUI.workCode = 0;
         EHWManager.Inst.creation = true;
     }
 }

@@ -94,4 +94,9 @@ public class ErrorDoor : MonoBehaviour
             gameObject.SetActive(false);
         }
     }
+
+    void OnDisable()
+    {
+        EHWManager.Inst.creation = true;
+    }
 }

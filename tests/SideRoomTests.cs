@@ -61,28 +61,50 @@ public class SideRoomTests
     static void RunWhile(Func<bool> go) { for (int f = 0; f < 900 && go(); f++) Engine.Step(); }
 
     [Fact]
-    public void AUnitLeavesOnItsCodeBehindTheDoorAndAWrongCodeOrAnOpenDoorWithACodeHurts()
+    public void TheRoomAsBuiltSendsUnitAfterUnitAndACodeGoesWithItsUnit()
+    {
+        Play.Shift(day: 2, hold: 0.7f);
+        Play.Hover(null);
+        LVManager.Inst.creation = false;
+        dmg = GameManager.dmg;
+        UnityEngine.Random.InitState(2);                            // the first unit a NonExistent
+        var unit = Room().GetComponent<EHWUnitManager>();
+        Play.Click(1);
+        Radar.SetCode(unit.workCode);
+        Door();
+        Engine.Run(3.2f);
+        Assert.False(unit.gameObject.activeSelf);
+        Door();
+        Engine.Run(3.1f);
+        Hurt(0);
+        Assert.NotSame(unit.gameObject, Room());
+    }
+
+    [Fact]
+    public void AWrongCodeAReopenedDoorOrAnOpenDoorWithACodeHurts()
     {
         var unit = Room("D1_EHWUnit").GetComponent<EHWUnitManager>();
         Play.Click(1);
         Assert.StartsWith("AN.0-<color=", Radar.codeText.text);
         Radar.SetCode(unit.workCode);
-        Door();
-        Engine.Run(3.2f);
-        Assert.False(unit.gameObject.activeSelf);
-        Hurt(0);
-
-        Door();
         Engine.Run(3.1f);
         Hurt(1);
         Assert.Equal(0, RadarUI.workCode);
+
+        Radar.SetCode(unit.workCode);
+        Door();
+        Engine.Run(1f);
+        Door();
+        Engine.Step();
+        Hurt(2);
+        Assert.False(unit.gameObject.activeSelf);
 
         unit = Room().GetComponent<EHWUnitManager>();
         Play.Click(1);
         Radar.SetCode(unit.workCode % 6 + 1);
         Door();
         Engine.Step();
-        Hurt(2);
+        Hurt(3);
         Assert.False(unit.gameObject.activeSelf);
     }
 
@@ -152,10 +174,16 @@ public class SideRoomTests
         GameObject unit = Room("D1_NonExistent");
         Play.Click(1);
         Engine.Run(2f);
+        Radar.SetCode(unit.GetComponent<EHWUnitManager>().workCode);
         Door();
-        Engine.Run(5f);
+        Engine.Run(2.5f);                                           // 4.5 s since the right click
+        Assert.True(unit.activeSelf);
+        Engine.Run(0.6f);                                           // gone on its code
+        Assert.False(unit.activeSelf);
         Hurt(0);
-        Door();
+
+        unit = Room();
+        Play.Click(1);
         RunWhile(() => unit.activeSelf);
         Hurt(1);
         Assert.Equal(-500f, Camera.main.transform.position.x, 0);
@@ -175,6 +203,7 @@ public class SideRoomTests
         Hurt(0);
         Play.Click(1);
         Hurt(1, "D7");
+        Assert.True(Radar.gameObject.activeSelf);                   // its code shown after the click
     }
 
     [Fact]
@@ -232,6 +261,7 @@ public class SideRoomTests
         Assert.True(Play.Printed("Stand Alone Windows"));
         Hurt(1);
         Assert.False(err.gameObject.activeSelf);
+        Assert.True(EHWManager.Inst.creation);                      // the room free for the next unit
 
         err = Slam(1);
         Door();
