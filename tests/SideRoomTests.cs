@@ -10,13 +10,14 @@ public class SideRoomTests
     static RadarUI Radar => EHWManager.Inst.targetRadarUI;
     static int dmg;
 
-    // A day-2 shift, the door visitors held back, the side room's and the artworks' lists holding one kind.
+    // A day-2 shift, the door visitors held back, the side room's and the artworks' lists holding one kind
+    // (the room's list as built when unit is null).
     static void Shift(string unit, string art = null)
     {
         Play.Shift(day: 2, hold: 0.7f);
         Play.Hover(null);
         LVManager.Inst.creation = false;
-        Only(EHWManager.Inst.units.abnormalData, unit);
+        if (unit != null) Only(EHWManager.Inst.units.abnormalData, unit);
         if (art != null) Only(ArtWorkManager.Inst.artWork.abnormalData, art);
         ArtWorkManager.Inst.creation = art != null;
         dmg = GameManager.dmg;
@@ -63,10 +64,7 @@ public class SideRoomTests
     [Fact]
     public void TheRoomAsBuiltSendsUnitAfterUnitAndACodeGoesWithItsUnit()
     {
-        Play.Shift(day: 2, hold: 0.7f);
-        Play.Hover(null);
-        LVManager.Inst.creation = false;
-        dmg = GameManager.dmg;
+        Shift(null);
         UnityEngine.Random.InitState(2);                            // the first unit a NonExistent
         var unit = Room().GetComponent<EHWUnitManager>();
         Play.Click(1);

@@ -645,14 +645,20 @@ public class StoryTests
         Assert.Equal(Shown("S10-1"), Line);
     }
 
-    [Fact]
-    public void ABossWinDoublesTheScoreAndShowsTheClearBeforeTheReload()
+    // The boss day won on its last page with 30 posters and full HP: Normal +5, posters +30, doubled.
+    static void WinBossDay()
     {
         EnterBoss(1);
-        string dir = System.Environment.GetEnvironmentVariable("GAME_DATA_PATH");
         Play.Key(KeyCode.LeftShift);
         GameManager.Inst.bossUnit.page = 4;
         GameManager.Inst.point = 30;
+    }
+
+    [Fact]
+    public void ABossWinDoublesTheScoreAndShowsTheClearBeforeTheReload()
+    {
+        WinBossDay();
+        string dir = System.Environment.GetEnvironmentVariable("GAME_DATA_PATH");
         Engine.Run(12f);
         Assert.Contains("Fated or Absolute", Play.Field<TMP_Text>(GameOverManager.Inst, "_InfoText").text);
         Assert.Equal((5 + 30) * 2, GameOverManager.Inst.Pojet);
@@ -669,10 +675,7 @@ public class StoryTests
     [Fact]
     public void AKeyDuringABossDaysTallyDoublesTheWholeTotal()
     {
-        EnterBoss(1);
-        Play.Key(KeyCode.LeftShift);
-        GameManager.Inst.bossUnit.page = 4;
-        GameManager.Inst.point = 30;
+        WinBossDay();
         Engine.Run(6f);                                             // state and posters are in
         Play.Key(KeyCode.Space);
         Assert.Equal((5 + 30) * 2, GameOverManager.Inst.Pojet);     // as the full tally
