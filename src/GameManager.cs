@@ -209,7 +209,7 @@ public class GameManager : MonoBehaviour
 			TMP_Text tmp_Text = this.pointText;
 			int num2;
 			this.curPoint = (num2 = this.point);
-			tmp_Text.text = num2.ToString() + " / " + this.pointMax.ToString();
+			tmp_Text.text = num2.ToString() + " / " + (this.infinityPoint ? "??" : this.pointMax.ToString());
 		}
 		// The gameWin and ending checks make GameWin fire once; the day 9 ending instead handles
 		// the final poster itself.
@@ -384,7 +384,7 @@ public class GameManager : MonoBehaviour
 		}
 		// Once the day 9 ending is running, right click adds the final poster and moves the
 		// dialogue to count 6.
-		if (Input.GetMouseButtonDown(1) && this.point >= this.pointMax - 1 && RadiosManager.Inst.enabled && this.day == 9 && this.ending)
+		if (Input.GetMouseButtonDown(1) && this.point == this.pointMax - 1 && RadiosManager.Inst.enabled && this.day == 9 && this.ending)
 		{
 			this.InGameUI.SetActive(false);
 			this.manualBTN.SetActive(false);

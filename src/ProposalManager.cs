@@ -54,8 +54,8 @@ public class ProposalManager : MonoBehaviour
             {
                 GameManager.Inst.point -= Mathf.CeilToInt(GameManager.Inst.point * 0.5f);
                 GameManager.Inst.PlusHP();
-                curHP = GameManager.Inst.HP;
             }
+            curHP = GameManager.Inst.HP;
         }
         if (gameMode[3] == true)
         {
@@ -89,8 +89,8 @@ public class ProposalManager : MonoBehaviour
                         RouletteManager.Inst.poster.Play();
                         GameManager.Inst.PlusHP();
                     }
-                    curTime = GameManager.Inst.Minute;
                 }
+                curTime = GameManager.Inst.Minute;
 
             }
         }

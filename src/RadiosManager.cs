@@ -26,6 +26,7 @@ public class RadiosManager : MonoBehaviour {
     public bool end;
     public bool nextReady;
     bool eventShow;
+    bool tutorialHP;
 
     public int count, countMax;
     bool choiceMode;
@@ -195,9 +196,9 @@ public class RadiosManager : MonoBehaviour {
             LVManager.Inst.doorsPos[0].door.noDoor = LVManager.Inst.doorsPos[0].door.doorNoOpen = true;
         }
 
-        if (count == 10 && GameManager.Inst.point >= 1) {
+        if (count == 10 && GameManager.Inst.point >= 1 && !tutorialHP) {
             GameManager.Inst.PlusHP();
-            story = true;
+            story = tutorialHP = true;
         }
     }
 

@@ -246,6 +246,25 @@ public class LobbyTests
         Assert.Equal(0, GameManager.Inst.HP);
     }
 
+    // The inspector's poster-a-minute flag: a minute with both spawners off does not end it.
+    [Fact]
+    public void ThePosterAMinuteGoesOnAfterAMinuteWithNoSpawner()
+    {
+        Lobby(2);
+        Enter();
+        Wiring.Set(ProposalManager.Inst, "gameTimePoster", true);
+        LVManager.Inst.creation = RouletteManager.Inst.creation = false;
+        GameManager.Inst.Minute = 1;
+        Engine.Step();
+        LVManager.Inst.creation = RouletteManager.Inst.creation = true;
+        for (int m = 2; m <= 10; m++)
+        {
+            GameManager.Inst.Minute = m;
+            Engine.Step();
+        }
+        Assert.InRange(GameManager.Inst.point, 1, 9);
+    }
+
     [Fact]
     public void TheScannerAddOnIsPickedOnceAndCanBeTakenBack()
     {

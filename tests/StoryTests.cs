@@ -259,6 +259,10 @@ public class StoryTests
         Assert.True(Play.Door(0).noDoor && Play.Door(0).doorNoOpen);
         Engine.Run(0.05f);
         Assert.Equal(Shown("S0-7"), Line);
+
+        Next(2);                                                    // S0-9: the HP bar shown once
+        Engine.Run(5f);
+        Assert.False(Play.Field<Animator>(GameManager.Inst, "HPBarAnim").gameObject.activeSelf);
     }
 
     [Fact]
@@ -352,6 +356,8 @@ public class StoryTests
         Assert.Equal(Shown("S9-6"), Line);
         Engine.Run(0.5f);
         Assert.False(GameOverManager.Inst.gameWin);                 // the ending holds the win back
+        Play.Click(1);
+        Assert.Equal(30, GameManager.Inst.point);                   // the final poster comes once
     }
 
     [Fact]
@@ -365,6 +371,7 @@ public class StoryTests
         GameManager.Inst.point = 998;
         Engine.Step();
         Assert.Equal(1009, GameManager.Inst.pointMax);
+        Assert.Equal("998 / ??", Play.Field<TMP_Text>(GameManager.Inst, "pointText").text);
         Assert.False(GameOverManager.Inst.gameWin);
 
         GameManager.Inst.point = 12;
