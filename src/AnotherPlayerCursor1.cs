@@ -95,15 +95,17 @@ public class AnotherPlayerCursor1 : MonoBehaviour
             SetNextCursorTarget();
         }
 
-        // This toggle runs every frame after the oxygen checks, so the mode alternates between
-        // securityScan and normal and replaces whatever those checks set.
-        if (cursorMode != Mode.securityScan)
+        // While the security alarm's dot scan runs, the cursor heads for the middle (0, 0 is
+        // SetNextCursorTarget's point for securityScan) over whatever the checks above set, and
+        // goes back to normal once the scan is over.
+        bool scanning = SecurityAlarmManager.Inst != null && SecurityAlarmManager.Inst.scanning;
+        if (scanning && cursorMode != Mode.securityScan)
         {
             cursorMode = Mode.securityScan;
             moveToTarget = true;
             SetNextCursorTarget();
         }
-        else if(cursorMode == Mode.securityScan)
+        else if(!scanning && cursorMode == Mode.securityScan)
         {
             cursorMode = Mode.normal;
             moveToTarget = false;

@@ -51,7 +51,7 @@ public class ItemBoxManager : MonoBehaviour
             door.itemBoxInDoor.Remove(this.gameObject);
             int ran = UnityEngine.Random.Range(0, LVManager.Inst.doorsPos.Length);
             transform.SetParent(LVManager.Inst.doorsPos[ran].creationPos);
-            transform.position = new Vector3(LVManager.Inst.doorsPos[ran].creationPos.position.x, -2.3f, door.transform.position.z);
+            transform.position = new Vector3(LVManager.Inst.doorsPos[ran].creationPos.position.x, -2.3f, LVManager.Inst.doorsPos[ran].door.transform.position.z);
             LVManager.Inst.doorsPos[ran].door.itemBoxInDoor.Add(this.gameObject);
             door = LVManager.Inst.doorsPos[ran].door;
         }

@@ -88,9 +88,8 @@ public class ItemManager : MonoBehaviour
         //포스터가 잡히면
         if (ItemsID[0].itemType == IDs.type.getPoster || ItemsID[1].itemType == IDs.type.getPoster)
         {
-            // Walks the list backwards and may consume several inactive-coin posters in one frame;
-            // after the first pickup the item type is cleared, but this loop still continues over
-            // the remaining posters.
+            // Walks the list backwards and takes the first active non-coin poster; the item type is
+            // cleared and the loop stops, so one item takes one poster.
             for (int i = GameManager.Inst.posters.Count - 1; i >= 0; i--)
             {
                 if (GameManager.Inst.posters[i].GetComponent<PosterManager>() && !GameManager.Inst.posters[i].GetComponent<PosterManager>().coin && GameManager.Inst.posters[i].activeSelf)
@@ -115,6 +114,7 @@ public class ItemManager : MonoBehaviour
                         }
                     }
                     GameManager.Inst.PlusHP();
+                    break;
                 }
             }
         }
@@ -122,8 +122,8 @@ public class ItemManager : MonoBehaviour
         if (ItemsID[0].itemType == IDs.type.doublePoster || ItemsID[1].itemType == IDs.type.doublePoster)
         {
             // curPoster is snapshotted in SetItem/SetCustomItem/UseItem when this item is placed,
-            // so any change in point after that, up or down, triggers this once.
-            if (curPoster != GameManager.Inst.point)
+            // so a rise in point after that triggers this once; a loss leaves the item held.
+            if (curPoster < GameManager.Inst.point)
             {
                 StatisticsManager.Inst.ReTextSet(4);
                 GameManager.Inst.Log("item4UseLog");
@@ -193,7 +193,7 @@ public class ItemManager : MonoBehaviour
         //뭉탱이 체인지-
         if (ItemsID[0].itemType == IDs.type.getHPPoster || ItemsID[1].itemType == IDs.type.getHPPoster)
         {
-            // Unlike the double-poster check, only an increase in point triggers this, so losing
+            // As with the double-poster check, only an increase in point triggers this, so losing
             // points while it is held never consumes it.
             if (curPoster < GameManager.Inst.point)
             {

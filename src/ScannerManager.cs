@@ -55,6 +55,8 @@ public class ScannerManager : MonoBehaviour
     int oxygenNo;
     public int setItemSlot;
     public int setItemSlot2;
+    // Set when command 6 parked setItemSlot: it stays parked until command 5 asks it back.
+    bool setItemHeld;
 
     private void Start()
     {
@@ -179,6 +181,7 @@ public class ScannerManager : MonoBehaviour
                     if (addScanner != 3)
                     {
                         setItemSlot = -1; //스캐너 데이터 없애기
+                        setItemHeld = false;
                         ItemManager.Inst._ItemSlot.gameObject.SetActive(false);
 
                         commanderList.SetActive(false);
@@ -210,8 +213,9 @@ public class ScannerManager : MonoBehaviour
             }
 
             // Items parked on the scanner move into the first free inventory box, 0 before 1. If
-            // both boxes are full, the item stays parked until one opens up.
-            if (setItemSlot != -1)
+            // both boxes are full, the item stays parked until one opens up; one parked by
+            // command 6 stays until command 5.
+            if (setItemSlot != -1 && !setItemHeld)
             {
                 if (!ItemManager.Inst.ItemsID[0].itemBox.activeSelf)
                 {
@@ -554,11 +558,18 @@ public class ScannerManager : MonoBehaviour
                     for (int i = 0; i < LVManager.Inst.doorsPos.Length; i++)
                     {
                         // There is no break, so when several doors are doorOpenReady the highest
-                        // index wins. If none is ready, doorID keeps its previous value.
+                        // index wins. If none is ready, doorID keeps its previous value; with no
+                        // previous door (-1) the scanner goes back to wandering.
                         if (LVManager.Inst.doorsPos[i].door.doorOpenReady)
                         {
                             doorID = i;
                         }
+                    }
+                    if (doorID == -1)
+                    {
+                        cursorMode = Mode.normal;
+                        moveToTarget = false;
+                        break;
                     }
                     _targetPos = new Vector2(LVManager.Inst.doorsPos[doorID].door.transform.position.x + Random.Range(-1f, 1f),
                         LVManager.Inst.doorsPos[doorID].door.transform.position.y + Random.Range(-6.35f, -3.5f));
@@ -732,6 +743,7 @@ public class ScannerManager : MonoBehaviour
             }
             else if (i == 5 && setItemSlot != -1)
             {
+                setItemHeld = false;
                 if (!ItemManager.Inst.ItemsID[0].itemBox.activeSelf)
                 {
                     ItemManager.Inst.SetCustomItem(0, setItemSlot);
@@ -776,6 +788,7 @@ public class ScannerManager : MonoBehaviour
                         ItemManager.Inst.ItemsID[1]._UpgradeText.SetActive(ItemManager.Inst.ItemsID[1].plus = false);
                     }
                 }
+                setItemHeld = setItemSlot != -1;
             }
         }
     }

@@ -11,6 +11,9 @@ public class VentManager : MonoBehaviour
     public static bool inDoor;
     public float inDoorCount;
     public float inDoorCountMax;
+    // Set once the close sound has played and cleared when the door is let go, so the sound plays
+    // once per hold.
+    bool shut;
 
     public AudioSource wellClose;
 
@@ -40,7 +43,9 @@ public class VentManager : MonoBehaviour
 
             if (inDoorCount >= inDoorCountMax)
             {
-                wellClose.Play();
+                if (!shut)
+                    wellClose.Play();
+                shut = true;
                 inDoorCount = inDoorCountMax;
             }
         }
@@ -65,5 +70,6 @@ public class VentManager : MonoBehaviour
     public void CloseVentDoor(bool a)
     {
         closing = a;
+        shut &= a;
     }
 }

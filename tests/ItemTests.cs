@@ -712,10 +712,10 @@ public class ItemTests
         Engine.Run(1f);
         Assert.InRange(vent.inDoorCount, 2.3f, 3f);
         Assert.Equal((vent.inDoorCountMax - vent.inDoorCount) / 2, vent.ventDoor.anchoredPosition.y, 1);
-        Engine.Run(3f);
+        Engine.Run(4f);
         Assert.Equal(vent.inDoorCountMax, vent.inDoorCount, 1);
         Assert.Equal(0f, vent.ventDoor.anchoredPosition.y, 1);
-        Assert.True(Play.Printed("sound: wellClose"));
+        Assert.Equal(1, Engine.Lines.Count(l => l == "sound: wellClose")); // once, though held on
 
         vent.CloseVentDoor(false);
         Engine.Run(2f);

@@ -96,6 +96,15 @@ public class ScannerTests
     }
 
     [Fact]
+    public void CommandZeroWithNoDoorReadyBeforeAnyPatrolLeavesTheScannerWandering()
+    {
+        Shift();
+        Scanner.Commander(0);
+        Assert.Equal(ScannerManager.Mode.normal, Scanner.cursorMode);
+        Assert.False(Scanner.moveToTarget);
+    }
+
+    [Fact]
     public void TheRefillTripFillsThePlayersOxygenAtTheCanister()
     {
         Shift();
@@ -151,12 +160,18 @@ public class ScannerTests
         Assert.False(items._ItemSlot.gameObject.activeSelf);
         Assert.Equal(13, items.id[0]);
 
-        // Parked while a slot is free, it moves there on its own.
+        // Parked on command, it stays there though a slot is free; parked by a draw or the trader
+        // (both slots full, here by hand), it moves to a slot once one is free.
         Scanner.Commander(6);
         Engine.Step();
+        Assert.Equal(13, Scanner.setItemSlot);
+        Assert.False(items.ItemsID[0].itemBox.activeSelf);
+        Scanner.Commander(5);
+        Scanner.setItemSlot = 8;
+        items.RemoveItems(1);
+        Engine.Step();
         Assert.Equal(-1, Scanner.setItemSlot);
-        Assert.True(items.ItemsID[0].itemBox.activeSelf);
-        Assert.Equal(13, items.id[0]);
+        Assert.Equal(8, items.id[1]);
     }
 
     // ---- J63: on its own ----
@@ -340,9 +355,30 @@ public class ScannerTests
     }
 
     // ---- J64: the second player's cursor ----
-    // Nothing in src switches it on again (not the security alarm either: neither names the other), and its
-    // Update re-aims it every frame between securityScan and normal, so even switched on by hand it only
-    // jitters near the middle and never reaches a door or the canister. It is left as the code has it.
+    // Nothing in src switches it on again; switched on by hand, it keeps to its modes and heads for the
+    // middle only while the security alarm's dots are being scanned.
+
+    [Fact]
+    public void SwitchedOnByHandTheSecondCursorGoesToRefillAndToTheMiddleOnlyWhileTheAlarmScans()
+    {
+        Play.Shift("Event_SecurityAlarm", day: 3);
+        AnotherPlayerCursor1 cursor = AnotherPlayerCursor1.Inst;
+        GameManager.Inst.oxygen = 20;
+        cursor.gameObject.SetActive(true);
+        Engine.Run(0.5f);
+        Assert.Equal(AnotherPlayerCursor1.Mode.oxygenPlus, cursor.cursorMode);
+        Assert.Equal(new Vector2(-20f, -7.5f), cursor.targetPos);
+
+        LVManager.Inst.creationTimer = 0.05f;
+        Engine.Run(0.2f);
+        SecurityAlarmManager alarm = Object.FindObjectOfType<SecurityAlarmManager>();
+        Assert.True(alarm.scanning);
+        Assert.Equal(AnotherPlayerCursor1.Mode.securityScan, cursor.cursorMode);
+        Assert.Equal(Vector2.zero, cursor.targetPos);
+        for (int n = alarm.scanCount; n > 0; n--) alarm.Scanning();
+        Engine.Run(0.1f);
+        Assert.NotEqual(AnotherPlayerCursor1.Mode.securityScan, cursor.cursorMode);
+    }
 
     [Fact]
     public void TheSecondCursorSwitchesItselfOffAndNothingInAShiftSwitchesItOn()
