@@ -31,14 +31,14 @@ public class DoNotTouchMe : MonoBehaviour
             }
         }
 
-        // While the timer runs, neither later branch can run. At zero it arms on one frame and
-        // disappears on the next, so it is only armed for a single frame.
+        // It arms one second in, at 5, and stays armed until the timer reaches zero and it
+        // disappears.
         if(timer > 0f)
         {
             timer -= 1f * Time.deltaTime;
         }
 
-        else if(timer <= 5f && !atkReady)
+        if(timer <= 5f && !atkReady)
         {
             atkReady = true;
         }

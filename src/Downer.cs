@@ -44,7 +44,7 @@ public class Downer : MonoBehaviour
             {
                 _Uper.transform.position -= new Vector3(0, 3.5f * Time.deltaTime, 0);
             }
-            if (EyeManager._Imagination)
+            if (_Uper.activeSelf && EyeManager._Imagination)
             {
                 // Imagination adds another 10 per second of drop, so it speeds the attack rather
                 // than stopping it.

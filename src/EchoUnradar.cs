@@ -46,12 +46,13 @@ public class EchoUnradar : MonoBehaviour
             gameObject.SetActive(false);
         }
 
-        // The countdown runs for 5 seconds. The first frame at or below zero arms the attack, and
-        // the frame after that disables the object.
+        // The countdown runs for 5 seconds. The attack arms one second in, at 4, and the first
+        // frame at or below zero disables the object.
         if(timer > 0)
         {
             timer -= 1 * Time.deltaTime;
-        }else if(timer <= 4 && !atkReady)
+        }
+        if(timer <= 4 && !atkReady)
         {
             atkReady = true;
         }else if(timer <= 0)

@@ -70,12 +70,10 @@ public class EyeBlinker : MonoBehaviour
     }
 
     /// <summary>
-    /// Fade and sound play on every disable, including the death path.
+    /// Fade and sound play only on the pass path in Update, not on death.
     /// </summary>
     private void OnDisable()
     {
-        GameManager.Inst.fade.fadeIn.SetActive(true);
-        GameManager.Inst.GoAbnormal.Play();
         if (curEyeBlink != null)
             curEyeBlink.gameObject.SetActive(false);
         StopAllCoroutines();

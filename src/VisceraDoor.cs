@@ -88,7 +88,7 @@ public class VisceraDoor : MonoBehaviour
         unit.door.doorNoOpen = false;
         unit.door.Door(false);
         CameraManager.Inst.noCam = false;
-        StartCoroutine(CameraManager.Inst.DMGCam());
+        CameraManager.Inst.StartCoroutine(CameraManager.Inst.DMGCam());
         gameObject.SetActive(false);
     }
 }

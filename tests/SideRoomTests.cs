@@ -125,7 +125,7 @@ public class SideRoomTests
     }
 
     [Fact]
-    public void EchoUnradarKnocksOnARightClickAndHurtsOnlyInItsArmedFrame()
+    public void EchoUnradarKnocksOnARightClickAndHurtsOnlyWhileArmed()
     {
         var echo = Room("D1_EchoUnradar").GetComponent<EchoUnradar>();
         Assert.Equal(0, echo.GetComponent<EHWUnitManager>().workCode);
@@ -135,8 +135,7 @@ public class SideRoomTests
         Hurt(0);
 
         echo = Room().GetComponent<EchoUnradar>();
-        RunWhile(() => echo.timer > 0);
-        Engine.Step();
+        Engine.Run(2f);
         Play.Click(1);
         Hurt(1);
         Assert.False(echo.gameObject.activeSelf);
@@ -325,7 +324,7 @@ public class SideRoomTests
     }
 
     [Fact]
-    public void DoNotTouchMeHurtsAndAddsTwoMinutesOnlyForAKeyInItsArmedFrame()
+    public void DoNotTouchMeHurtsAndAddsTwoMinutesOnlyForAKeyWhileArmed()
     {
         Shift("EHWPoster", "D1_DoNotTouchMe");
         ArtWorkUnitManager art = Art();
@@ -334,8 +333,7 @@ public class SideRoomTests
         Hurt(0);
 
         var touch = Art().GetComponent<DoNotTouchMe>();
-        RunWhile(() => touch.timer > 0f);
-        Engine.Step();
+        Engine.Run(2f);
         float minute = GameManager.Inst.Minute;
         Play.Key(KeyCode.Space);
         Hurt(1);

@@ -236,6 +236,11 @@ public class VisitorTests1
         Engine.Run(0.6f);
         Assert.False(unit.gameObject.activeSelf);
         Assert.False(unit.door.doorIsOpen);
+        // Its own shake, started as it goes, runs on after the damage's shake ends, then stops.
+        Engine.Run(0.8f);
+        Assert.NotEqual(Vector3.zero, CameraManager.Inst.cam.transform.rotation.eulerAngles);
+        Engine.Run(0.5f);
+        Assert.Equal(Vector3.zero, CameraManager.Inst.cam.transform.rotation.eulerAngles);
     }
 
     [Fact]
@@ -425,10 +430,12 @@ public class VisitorTests1
     }
 
     [Fact]
-    public void DownerFallsFasterWhileTheEyeIsHeld()
+    public void DownerFallsFasterWhileTheEyeIsHeldOnceKnocked()
     {
         Play.Shift("E8_Downer", 5);
         UnitManager unit = Play.Visitor();
+        Play.Eye(3f);
+        Play.Unhurt();
         Play.Knock(unit.door);
         EyeManager.Inst.Imagination(true);
         Hit(1f);
