@@ -187,9 +187,9 @@ public class ManualManager : MonoBehaviour
             if(text.key == id)
             {
                 // Reparent with worldPositionStays false so the highlight takes the entry's local
-                // layout; scale is then forced back to 1.
+                // layout; scale is then forced back to 1 and its offsets zeroed to fit the entry.
                 manualHilight.SetParent(text.transform, false);
-                RectTransform temp = text.gameObject.GetComponent<RectTransform>();
+                RectTransform temp = manualHilight.gameObject.GetComponent<RectTransform>();
                 manualHilight.transform.localScale = new Vector3(1,1,1);
                 temp.offsetMin = Vector2.zero;
                 temp.offsetMax = Vector2.zero;

@@ -386,9 +386,13 @@ public class ShiftTests
         NoScanner();
         GameManager gm = GameManager.Inst;
         int oxygen = gm.oxygen;
+        RectTransform hilight = GameManager.manual.manualHilight, e1 = (RectTransform)GameManager.manual._ManualLogTexts[0].transform;
+        hilight.offsetMax = e1.offsetMin = new Vector2(-4, -30);   // the highlight's own size, the entry's place in its list
         GameOverManager.deathMessage = "E1";
         gm.DamageType(0);
         Engine.Step();
+        Assert.Equal(Vector2.zero, hilight.offsetMax);   // fitted to the entry, which keeps its place
+        Assert.Equal(new Vector2(-4, -30), e1.offsetMin);
         Assert.Equal(2f, gm.HP);
         Assert.Equal(new[] { false, true, true }, gm.HPBar.Select(b => b.activeSelf));
         Assert.InRange(oxygen - gm.oxygen, 10, 22);
