@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 public class Mic : MonoBehaviour
@@ -43,6 +44,14 @@ public class Mic : MonoBehaviour
         if (activeMic != null)
         {
             record = Microphone.Start(activeMic, false, 5, 44100); // 활성화된 마이크 사용
+            aud.clip = record;
+            aud.GetComponent<Mic>().StartCoroutine(Amplify());
+        }
+
+        // The clip fills while it records, so the gain waits for the 5 s recording to end.
+        IEnumerator Amplify()
+        {
+            yield return new WaitForSecondsRealtime(record.length);
             float[] samples = new float[record.samples * record.channels];
             record.GetData(samples, 0);
 
@@ -55,7 +64,6 @@ public class Mic : MonoBehaviour
                 samples[i] = Mathf.Clamp(samples[i], -1f, 1f); 
             }
             record.SetData(samples, 0);
-            aud.clip = record;
         }
     }
 }

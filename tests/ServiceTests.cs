@@ -301,8 +301,8 @@ public class ServiceTests
         Environment.SetEnvironmentVariable("GAME_MICROPHONES", microphones);
     }
 
-    // The minute rollover's recording (RecSnd) is amplified tenfold and clamped, played at second 5
-    // and dropped at second 10.
+    // The minute rollover's recording (RecSnd) is played at second 5, amplified tenfold and clamped once
+    // its 5 s are recorded, and dropped at second 10.
     [Fact]
     public void AMicrophoneRecordingIsAmplifiedAndPlayedAtSecondFive()
     {
@@ -313,14 +313,13 @@ public class ServiceTests
             Play.Start();
             EnterShift();
             Mic.RecSnd();
-            float[] samples = new float[Mic.aud.clip.samples];
-            Mic.aud.clip.GetData(samples, 0);
-            Assert.Equal(1f, samples.Max());
-            Assert.Equal(-1f, samples.Min());
-            Assert.Contains(samples, s => s > 0.5f && s < 1f);
-
             Engine.Run(6);
             Assert.True(Play.Printed("sound: Microphone"));
+            float[] samples = new float[Mic.aud.clip.samples];
+            Mic.aud.clip.GetData(samples, 0);
+            Assert.Equal(1f, samples.Skip(44100).Max());   // all of it, past its first moment
+            Assert.Equal(-1f, samples.Min());
+            Assert.Contains(samples, s => s > 0.5f && s < 1f);
             Engine.Run(5);
             Assert.Null(Mic.aud.clip);
         }

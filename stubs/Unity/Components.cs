@@ -167,8 +167,12 @@ namespace UnityEngine
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
             new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, data = new float[lengthSamples * channels] };
 
+        // Set by the Microphone stand-in: brings a recording's samples up to date before they are read.
+        internal Action recording;
+
         public bool GetData(float[] buffer, int offsetSamples)
         {
+            recording?.Invoke();
             Array.Copy(data, offsetSamples * channels, buffer, 0, Math.Min(buffer.Length, data.Length - offsetSamples * channels));
             return true;
         }

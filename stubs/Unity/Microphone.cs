@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine's Microphone. The devices come from GAME_MICROPHONES (comma-separated names;
 // none when unset). A recording is a quiet 440 Hz sine (amplitude 0.15) of the asked length, and the
-// position advances with time since Start.
+// position advances with time since Start; the clip holds the samples up to the position.
 using System;
 using System.Collections.Generic;
 
@@ -36,15 +36,24 @@ namespace UnityEngine
         {
             int length = lengthSec * frequency;
             AudioClip clip = AudioClip.Create("Microphone", length, 1, frequency, false);
-            var data = new float[length];
-            for (int i = 0; i < length; i++)
-            {
-                data[i] = 0.15f * (float)Math.Sin(2.0 * Math.PI * 440.0 * i / frequency);
-            }
-            clip.SetData(data, 0);
-            recordings[deviceName ?? ""] = new Recording
+            var r = new Recording
             {
                 clip = clip, loop = loop, startTime = Time.realtimeSinceStartup
+            };
+            recordings[deviceName ?? ""] = r;
+            // As in Unity, the clip fills while it records: a read first writes the samples recorded
+            // since the last one (up to the end of the first pass).
+            int written = 0;
+            clip.recording = () =>
+            {
+                int upTo = (int)Math.Min((long)((Time.realtimeSinceStartup - r.startTime) * frequency), length);
+                var data = new float[Math.Max(0, upTo - written)];
+                for (int i = 0; i < data.Length; i++)
+                {
+                    data[i] = 0.15f * (float)Math.Sin(2.0 * Math.PI * 440.0 * (written + i) / frequency);
+                }
+                clip.SetData(data, written);
+                written += data.Length;
             };
             return clip;
         }
