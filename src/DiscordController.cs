@@ -112,10 +112,10 @@ public class DiscordController : MonoBehaviour
                 // Must be pumped every frame, or the UpdateActivity result callback never runs.
                 discord.RunCallbacks();
 
-                // Re-sends the activity when the saved day changes.
+                // Re-sends the activity, with the new day's text, when the saved day changes.
                 if (statData._Day != lastDay)
                 {
-                    InitializeDiscord(); // ✅ 날짜가 변경될 때 디스코드 상태 업데이트
+                    OnSceneLoaded(default, default); // ✅ 날짜가 변경될 때 디스코드 상태 업데이트
                     lastDay = statData._Day;
                 }
             }
@@ -156,7 +156,8 @@ public class DiscordController : MonoBehaviour
   }
 
   /// <summary>
-  /// Reloads the save on every scene, so the presence follows the day reached.
+  /// Reloads the save on every scene and on a day change seen in Update, so the presence follows the
+  /// day reached.
   /// </summary>
   void OnSceneLoaded(Scene scene, LoadSceneMode mode)
     {

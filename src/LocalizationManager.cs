@@ -69,6 +69,8 @@ public class LocalizationManager : MonoBehaviour
             // On failure the map stays empty, so every lookup returns missingTextString.
             Debug.LogError("TextAsset 불러오기 실패: ");
         }
+        // The texts are copied into the map, so the asset and its handle are freed.
+        Addressables.Release(handle);
     }
 
     /// <summary>

@@ -1,6 +1,6 @@
-// Stand-in for Unity's Addressables (LoadAssetAsync) and its AsyncOperationHandle. A TextAsset address
-// "A/B" is the game's data file <AppContext.BaseDirectory>/Localization/A/B.json; the load completes on
-// the next frame, Succeeded or Failed.
+// Stand-in for Unity's Addressables (LoadAssetAsync, Release) and its AsyncOperationHandle. A TextAsset
+// address "A/B" is the game's data file <AppContext.BaseDirectory>/Localization/A/B.json; the load
+// completes on the next frame, Succeeded or Failed.
 using System;
 using System.IO;
 using Stubs;
@@ -78,6 +78,11 @@ namespace UnityEngine.AddressableAssets
                 }
             });
             return handle;
+        }
+
+        // Frees a loaded asset in Unity; nothing is kept here to free.
+        public static void Release<TObject>(AsyncOperationHandle<TObject> handle)
+        {
         }
     }
 }
