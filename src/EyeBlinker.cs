@@ -70,10 +70,12 @@ public class EyeBlinker : MonoBehaviour
     }
 
     /// <summary>
-    /// Fade and sound play only on the pass path in Update, not on death.
+    /// Fade and sound play on every disable, including the death path.
     /// </summary>
     private void OnDisable()
     {
+        GameManager.Inst.fade.fadeIn.SetActive(true);
+        GameManager.Inst.GoAbnormal.Play();
         if (curEyeBlink != null)
             curEyeBlink.gameObject.SetActive(false);
         StopAllCoroutines();

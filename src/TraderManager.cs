@@ -98,6 +98,7 @@ public class TraderManager : MonoBehaviour
                         GameManager.Inst.scanner.setItemSlot = 7;
                         ItemManager.Inst._ItemSlot.sprite = ItemManager.Inst.ItemIcons[7];
                         ItemManager.Inst._ItemSlot.gameObject.SetActive(true);
+                        buyItem[coinCost].SetActive(true);
                         Cost(coinCost);
                     }
                     else if (GameManager.Inst.scanner.setItemSlot2 == -1)
@@ -105,6 +106,7 @@ public class TraderManager : MonoBehaviour
                         GameManager.Inst.scanner.setItemSlot2 = 7;
                         ItemManager.Inst._ItemSlot2.sprite = ItemManager.Inst.ItemIcons[7];
                         ItemManager.Inst._ItemSlot2.gameObject.SetActive(true);
+                        buyItem[coinCost].SetActive(true);
                         Cost(coinCost);
                     }
                 }
